@@ -1,0 +1,37 @@
+using UnityEngine;
+
+internal static class Extensions
+{
+    /// <summary>
+    /// Shorthands for GetComponent on the GameObject; each returns null when the object has no
+    /// component of that type.
+    /// </summary>
+    public static  Animator Animator(this GameObject getAnimaatora)
+    {
+        return getAnimaatora.GetComponent<Animator>();
+    }
+    public static TextMesh TextMesh(this GameObject getAnimaatora)
+    {
+        return getAnimaatora.GetComponent<TextMesh>();
+    }
+    public static SpriteRenderer SpriteRenderer(this GameObject getAnimaatora)
+    {
+        return getAnimaatora.GetComponent<SpriteRenderer>();
+    }
+    /// <summary>
+    /// Transform overloads let callers skip .gameObject; they look on the same GameObject the
+    /// Transform belongs to.
+    /// </summary>
+    public static Animator Animator(this Transform getAnimaatora)
+    {
+        return getAnimaatora.GetComponent<Animator>();
+    }
+    public static TextMesh TextMesh(this Transform getAnimaatora)
+    {
+        return getAnimaatora.GetComponent<TextMesh>();
+    }
+    public static SpriteRenderer SpriteRenderer(this Transform getAnimaatora)
+    {
+        return getAnimaatora.GetComponent<SpriteRenderer>();
+    }
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Language_StartLanguage : LanguageBase 
+{
+
+	public Text chooseLanguage;
+
+	protected override void SetList()
+	{
+		Inicijalizacija();
+
+		listTextStructura.Add(new TextSturuktua(chooseLanguage));
+	}
+
+	public override void OnLanguageChange()
+	{
+	    SetFont();
+	    // Arabic text is wrapped to the rect but FixArabic is not called here, unlike the other
+	    // screens.
+	    if (LanguageManager.chosenLanguage == "_ar")
+	    {
+	      chooseLanguage.text = GlobalVariables.SplitRowsManuely(LanguageManager.chooseLanguage, chooseLanguage.gameObject.GetComponent<RectTransform>().rect.size, chooseLanguage);
+		}
+		else 
+		{
+        chooseLanguage.text = LanguageManager.chooseLanguage;
+		}
+	}
+}

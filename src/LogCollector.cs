@@ -1,0 +1,203 @@
+using UnityEngine;
+using System.IO;
+using System.Text;
+using System;
+
+/// <summary>
+/// Buffers this session's Unity log in memory and writes it to a numbered file under
+/// persistentDataPath/Logs when the app pauses.
+/// </summary>
+public class LogCollector : MonoBehaviour
+{
+    public static LogCollector Instance;
+    private StringBuilder log;
+    private string applicationDataPath = string.Empty;
+    private string time;
+    private bool doNotCreateLogFirstTime = true;
+
+    private readonly string DATETIMEFORMAT = "dd-MM-yyyy h:mm";
+    private readonly string FOLDERNAME = "/Logs/";
+    private readonly string LOGNAME = "Log ";
+    private readonly string SEPPARATOR = "==========";
+    private readonly string SESSIONENDEDON = "SESSION ENDED ON ";
+    private readonly string TEXTEXTENSION = ".txt";
+
+    void Awake()
+    {
+        Instance = this;
+        PrepareStringBuilderForLogging();
+        ChoseApplicationDataPath();
+        CreateLogFolder();
+        StartLoggingCallbacks();
+    }
+
+    private void PrepareStringBuilderForLogging()
+    {
+        // The format has no seconds and a 12-hour hour with no AM/PM, so 9:05 in the morning and
+        // in the evening give the same stamp.
+        time = DateTime.Now.ToString(DATETIMEFORMAT);
+        log = new StringBuilder();
+        log.Append(SEPPARATOR + "SESSION STARTED ON " + time + SEPPARATOR + Environment.NewLine);
+    }
+
+    private void ChoseApplicationDataPath()
+    {
+        applicationDataPath = Application.persistentDataPath;
+    }
+
+    private void CreateLogFolder()
+    {
+        if (!Directory.Exists(applicationDataPath + FOLDERNAME))
+        {
+            Directory.CreateDirectory(applicationDataPath + FOLDERNAME);
+        }
+    }
+
+    private void StartLoggingCallbacks()
+    {
+        // Messages logged before Awake subscribes are not captured.
+        Application.logMessageReceived += handleLog;
+    }
+
+    void handleLog(string logString, string stackTrace, LogType logType)
+    {
+        if (logType != LogType.Exception)
+            log.AppendFormat("{0}: {1}", logType.ToString(), logString);
+        else
+            log.AppendLine(logString);
+        log.AppendLine(stackTrace);
+    }
+    
+    /// <summary>
+    /// Every character outside ASCII becomes '?' in the returned bytes.
+    /// </summary>
+    public byte[] CalculateBytes()
+    {
+        byte[] bytes = System.Text.Encoding.ASCII.GetBytes(BuildLog());
+        return bytes;
+    }
+
+    public void DeleteLogFolder()
+    {
+        Directory.Delete(applicationDataPath + FOLDERNAME, true);
+        CreateLogFolder();
+    }
+
+    /// <summary>
+    /// Joins every saved log file in the order GetFiles returns them, then the current session with
+    /// its end marker inserted.
+    /// </summary>
+    private string BuildLog()
+    {
+        string[] files = Directory.GetFiles(applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
+        int lenght = files.Length;
+        StringBuilder stringBuilder = new StringBuilder();
+
+        if (lenght > 0)
+        {
+            for (int i = 0; i < lenght; i++)
+            {
+                if (i == 0)
+                {
+                    stringBuilder.Append(File.ReadAllText(files[i]));
+                }
+                else
+                {
+                    stringBuilder.Append(File.ReadAllText(files[i]));
+                }
+            }
+
+            log = InsertSessionEnded(log);
+            stringBuilder.Append(log);
+
+            return stringBuilder.ToString();
+        }
+        else
+        {
+            log = InsertSessionEnded(log);
+
+            return log.ToString();
+
+        }
+    }
+
+    private StringBuilder InsertSessionEnded(StringBuilder stringBuilder)
+    {
+        time = DateTime.Now.ToString(DATETIMEFORMAT);
+        // The marker goes in before the last character, the trailing newline, so it ends up inside
+        // the session's final line. Each call adds one more marker.
+        stringBuilder.Insert(log.Length - 1, SEPPARATOR + SESSIONENDEDON + time + SEPPARATOR);
+
+        return stringBuilder;
+    }
+
+    /// <summary>
+    /// Pauses caused by an interstitial or a rewarded video write no file. The first pause after
+    /// start also writes none.
+    /// </summary>
+    private void OnApplicationPause(bool pauseStatus)
+    {
+        if (GeneralSettings.interstitialShown == false && GeneralSettings.isRewardVideoClicked == false)
+        {
+            if (!doNotCreateLogFirstTime)
+            {
+                string[] logsPaths = Directory.GetFiles(applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
+                int logNumber = GetLogNumber(logsPaths);
+                WriteLogText(logNumber, logsPaths);
+            }
+        }
+
+        if (doNotCreateLogFirstTime)
+        {
+            doNotCreateLogFirstTime = false;
+        }
+    }
+
+    private int GetLogNumber(string[] logsPaths)
+    {
+        int lenght = logsPaths.Length;
+        int logNumber;
+
+        if (lenght > 0)
+        {
+            // Takes the number from the last path GetFiles returns, for example "Log 07.txt" gives
+            // 7; a file name without a space and a number throws here.
+            string fileName = Path.GetFileName(logsPaths[lenght - 1]);
+            string[] splittedFileName = fileName.Split(' ');
+            logNumber = int.Parse(splittedFileName[1].Replace(".txt", String.Empty));
+        }
+        else
+        {
+            logNumber = 0;
+        }
+
+        return logNumber;
+    }
+
+    private void WriteLogText(int logNumber, string[] logsPaths)
+    {
+        int lenght = logsPaths.Length;
+        string zero = "0";
+
+        // Pads the new number to two digits, so 7 gives "Log 08.txt" and 9 or more gives "Log
+        // 10.txt".
+        if (logNumber >= 9)
+        {
+            zero = String.Empty;
+        }
+
+        log = InsertSessionEnded(log);
+
+        // Keeps at most five files: with five or more present, the first returned path is deleted
+        // before the new file is written.
+        if (lenght < 5)
+        {
+            File.WriteAllText(applicationDataPath + FOLDERNAME + LOGNAME + zero + (logNumber + 1).ToString() + TEXTEXTENSION, log.ToString());
+        }
+        else
+        {
+            File.Delete(logsPaths[0]);
+            File.WriteAllText(applicationDataPath + FOLDERNAME + LOGNAME + zero + (logNumber + 1).ToString() + TEXTEXTENSION, log.ToString());
+        }
+    }
+}
