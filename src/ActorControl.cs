@@ -139,12 +139,12 @@ public class ActorControl:MonoBehaviour{
 		// The bounds go slightly past 0 and 1 so the last frame is not cut short. The loop stops
 		// as soon as either weight crosses its bound.
 		while (wToChange < 1.01f && wCurrent > -0.01f) {
-			if (nextEmotion != GlobalEnum.ActorEmotion.Normal) {
+			if (nextEmotion != GlobalEnum.ActorEmotion.Neutral) {
 				SetEmoLayer (nextEmotion.ToString (), wToChange);
 				wToChange += Time.deltaTime * 1.5f;
 			}
 
-			if (currentEmotion != GlobalEnum.ActorEmotion.Normal) {
+			if (currentEmotion != GlobalEnum.ActorEmotion.Neutral) {
 				SetEmoLayer (currentEmotion.ToString (), wCurrent);
 				wCurrent -= Time.deltaTime * 1.5f;
 			}

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
-using SmartLocalization;
 
 //na svaku scénu mora bit ukacen
 public class BundleImporter : MonoBehaviour {

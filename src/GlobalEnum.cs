@@ -2,6 +2,8 @@ using UnityEngine;
 ///Global Enums for story and book
 public static class GlobalEnum
 {
+    public const string languageAR = "_ar";
+
     public enum ActorType
     {
         Narator,

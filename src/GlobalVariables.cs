@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ProgressSystem;
 
 /// <summary>
 /// Shared game state, with PlayerPrefs as the persistent store for progress, chapter status and

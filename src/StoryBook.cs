@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ProgressSystem;
 
 /// <summary>
 /// Holds the whole story tree plus a cursor of chapter, scene, item, line and answer indices; the

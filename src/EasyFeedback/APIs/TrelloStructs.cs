@@ -16,6 +16,19 @@ namespace EasyFeedback.APIs
         public Label[] labels;
     }
     [Serializable]
+    public struct List
+    {
+        public string id;
+        public string name;
+    }
+    [Serializable]
+    public struct Label
+    {
+        public string id;
+        public string name;
+        public string color;
+    }
+    [Serializable]
     public struct LabelNames
     {
         /// <summary>

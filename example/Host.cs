@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>
+    /// Plays Unity's part: starts a run of the player on a data folder, builds scene objects the
+    /// way the scenes would hold them, and delivers clicks.
+    /// </summary>
+    public static class Host
+    {
+        /// <summary>A new start of the app, as a new process: the game's statics are set back to
+        /// their first values, the engine restarts on the data folder and loads "Start".</summary>
+        public static void NewRun(string dataFolder)
+        {
+            ResetGameStatics();
+            AndroidJavaObject.calls.Clear();
+            Application.openedUrls.Clear();
+            Engine.Start(dataFolder);
+            Scenes.RegisterAll();
+            Engine.LoadScene("Start");
+        }
+
+        static Dictionary<FieldInfo, object> firstValues;
+
+        /// <summary>Sets every static field of the game's own classes back to its first value. The
+        /// first call takes those values, so it must come before the game runs (every test and run
+        /// starts with it).</summary>
+        public static void ResetGameStatics()
+        {
+            if (firstValues == null)
+            {
+                firstValues = new Dictionary<FieldInfo, object>();
+                foreach (Type type in typeof(GlobalVariables).Assembly.GetTypes())
+                {
+                    if (type.IsGenericTypeDefinition) continue;
+                    foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) firstValues[f] = Copy(f.GetValue(null));
+                }
+                return;
+            }
+            foreach (var pair in firstValues) pair.Key.SetValue(null, Copy(pair.Value));
+        }
+
+        static object Copy(object value)
+        {
+            if (value is System.Collections.IList || value is System.Collections.IDictionary)
+                return value.GetType().IsArray ? ((Array)value).Clone() : Activator.CreateInstance(value.GetType(), value);
+            return value;
+        }
+
+        // ---- building scene objects ----
+
+        public static GameObject Make(string name, Transform parent = null, bool active = true)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            if (!active) go.SetActive(false);
+            return go;
+        }
+
+        public static Text Label(string name, Transform parent, string text = "", bool active = true)
+        {
+            Text t = Make(name, parent, active).AddComponent<Text>();
+            t.text = text;
+            t.fontSize = 30;
+            ((RectTransform)t.transform).sizeDelta = new Vector2(600, 200);
+            return t;
+        }
+
+        /// <summary>A button whose click calls target.method (with the argument, if any), as wired in
+        /// the Inspector. A null target makes a button with no listener.</summary>
+        public static Button MakeButton(string name, Transform parent, UnityEngine.Object target = null, string method = null, object argument = null, bool active = true)
+        {
+            GameObject go = Make(name, parent, active);
+            go.AddComponent<Image>();
+            Button b = go.AddComponent<Button>();
+            if (target != null) Wire(b, target, method, argument);
+            return b;
+        }
+
+        public static void Wire(Button b, UnityEngine.Object target, string method, object argument = null)
+        {
+            if (argument == null) b.onClick.AddPersistentListener(target, method);
+            else b.onClick.AddPersistentListener(target, method, argument);
+        }
+
+        /// <summary>An animator with the "IsOpen" open/close controller the menus use: entry state
+        /// Closed, Open while IsOpen is on, Close when it goes off (its clip's events sent at the end).</summary>
+        public static Animator OpenClose(GameObject go, float length = 0.3f, params string[] closeEvents)
+        {
+            Animator a = go.AddComponent<Animator>();
+            a.AddState("Closed", 0f).AddState("Open", length).AddState("Close", length, closeEvents);
+            a.AddTransition("Closed", "Open", "IsOpen", true).AddTransition("Close", "Open", "IsOpen", true);
+            a.AddTransition("Open", "Close", "IsOpen", false);
+            return a;
+        }
+
+        /// <summary>A menu panel: Menu, its Animator, CanvasGroup.</summary>
+        public static GameObject Menu(string name, Transform parent, bool active = true)
+        {
+            GameObject go = Make(name, parent, active);
+            OpenClose(go, 0.3f, "ResetObject");
+            go.AddComponent<CanvasGroup>();
+            go.AddComponent<Menu>();
+            return go;
+        }
+
+        // ---- the player's input ----
+
+        /// <summary>Clicks the active, interactable Button at a path ("Canvas/MainMenu/ButtonPlay") and
+        /// runs one frame. Returns false when there is no such button.</summary>
+        public static bool Click(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            Button b = go == null ? null : go.GetComponent<Button>();
+            if (b == null || !b.interactable || !b.enabled) { Debug.LogWarning("No button to click at " + path); return false; }
+            b.onClick.Invoke();
+            Engine.Frames(1);
+            return true;
+        }
+
+        public static void Back() { Engine.PressKey(KeyCode.Escape); Engine.Frames(1); }
+
+        public static void Pause()
+        {
+            Engine.ApplicationPause(true);
+            Engine.Frames(1);
+            Engine.ApplicationPause(false);
+        }
+
+        /// <summary>The active Text components on screen, as "path: text".</summary>
+        public static List<string> ScreenTexts()
+        {
+            return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Text>())
+                .Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => PathOf(t.transform) + ": " + t.text).ToList();
+        }
+
+        public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+    }
+}

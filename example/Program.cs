@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// Starts the game: `dotnet run --project example [DATA_FOLDER]`. Unity's part is played by the
+    /// engine stand-in; typed commands are the player's input:
+    ///   click PATH   clicks the Button at PATH (for example Canvas/MainMenu/ButtonPlay)
+    ///   wait SECONDS runs the game for that long
+    ///   back         presses the back key (Escape)
+    ///   pause        sends the app to the background and back
+    ///   quit         ends
+    /// After each command it prints the texts that changed on screen and the log.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            string data = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "game-data");
+            var log = new List<string>();
+            Debug.toConsole = false;
+            Application.logMessageReceived += (text, stack, type) => log.Add("[" + type + "] " + text + (type == LogType.Exception ? " " + stack : ""));
+
+            Host.NewRun(data);
+            Engine.Run(0.5f);
+            var shown = new List<string>();
+            Report(shown, log);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+                string argument = parts.Length > 1 ? parts[1].Trim() : "";
+                switch (parts[0])
+                {
+                    case "": continue;
+                    case "click": Host.Click(argument); Engine.Run(0.5f); break;
+                    case "wait": Engine.Run(float.Parse(argument, CultureInfo.InvariantCulture)); break;
+                    case "back": Host.Back(); Engine.Run(0.5f); break;
+                    case "pause": Host.Pause(); break;
+                    case "quit": return;
+                    default: Console.WriteLine("commands: click PATH, wait SECONDS, back, pause, quit"); continue;
+                }
+                Report(shown, log);
+                if (Application.quitRequested) return;
+            }
+        }
+
+        static void Report(List<string> shown, List<string> log)
+        {
+            List<string> now = Host.ScreenTexts();
+            Console.WriteLine("-- scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            foreach (string gone in shown.Except(now)) Console.WriteLine("  - " + gone.Replace("\n", " | "));
+            foreach (string added in now.Except(shown)) Console.WriteLine("  + " + added.Replace("\n", " | "));
+            foreach (string entry in log) Console.WriteLine("  log " + entry);
+            log.Clear();
+            shown.Clear();
+            shown.AddRange(now);
+        }
+    }
+}

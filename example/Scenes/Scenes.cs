@@ -1,0 +1,29 @@
+using System.Linq;
+using System.Xml.Linq;
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>
+    /// One builder per scene the scripts load. Each creates only the objects, components, tags,
+    /// serialized fields, button listeners and animation events that the scripts look up or the
+    /// scene would hold, with no art.
+    /// Awake order (the engine stand-in's): children before their parent, root objects in the order
+    /// a builder makes them; a scene's "Aplikacija" object is made before its "Canvas", so the book
+    /// is loaded before the menus ask for it, and the menus wake before the Canvas shows one.
+    /// </summary>
+    public static partial class Scenes
+    {
+        /// <summary>Build settings: "Start" is index 0, as Unity loads it first.</summary>
+        public static void RegisterAll()
+        {
+            Engine.RegisterScene("Start", BuildStart);
+            Engine.RegisterScene("MainMenu", BuildMainMenu);
+            Engine.RegisterScene("Loading", BuildLoading);
+            Engine.RegisterScene("EndMenu", BuildEndMenu);
+            var book = XElement.Parse(Resources.Load<TextAsset>("XML/StoryBook").text);
+            foreach (string scene in book.Descendants("scene").Select(s => (string)s.Attribute("name")))
+                Engine.RegisterScene(scene, BuildStory);
+        }
+    }
+}

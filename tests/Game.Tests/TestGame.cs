@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using Example;
+using UnityEngine;
+using Xunit;
+
+// The game keeps its state in statics, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>A fresh data folder and a new run of the game for each test.</summary>
+    public abstract class TestGame : IDisposable
+    {
+        protected readonly string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+        protected TestGame()
+        {
+            Debug.toConsole = false;
+            Host.ResetGameStatics();
+            Engine.Start(data);
+        }
+
+        /// <summary>Starts the game as Unity does ("Start" loaded) and runs past the logo to MainMenu.</summary>
+        protected void StartGame()
+        {
+            Host.NewRun(data);
+            Engine.Run(Scenes.logoLength + 0.5f);
+        }
+
+        public virtual void Dispose()
+        {
+            try { Directory.Delete(data, true); } catch (IOException) { }
+        }
+    }
+}
