@@ -142,6 +142,7 @@ public class LogCollector : MonoBehaviour
             if (!doNotCreateLogFirstTime)
             {
                 string[] logsPaths = Directory.GetFiles(applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
+                Array.Sort(logsPaths);
                 int logNumber = GetLogNumber(logsPaths);
                 WriteLogText(logNumber, logsPaths);
             }
@@ -160,7 +161,7 @@ public class LogCollector : MonoBehaviour
 
         if (lenght > 0)
         {
-            // Takes the number from the last path GetFiles returns, for example "Log 07.txt" gives
+            // Takes the number from the last path in name order, for example "Log 07.txt" gives
             // 7; a file name without a space and a number throws here.
             string fileName = Path.GetFileName(logsPaths[lenght - 1]);
             string[] splittedFileName = fileName.Split(' ');
@@ -188,7 +189,7 @@ public class LogCollector : MonoBehaviour
 
         log = InsertSessionEnded(log);
 
-        // Keeps at most five files: with five or more present, the first returned path is deleted
+        // Keeps at most five files: with five or more present, the first path in name order is deleted
         // before the new file is written.
         if (lenght < 5)
         {

@@ -132,8 +132,10 @@ namespace UnityEngine.Networking
 
         public string url { get; set; }
         public string method { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public long responseCode { get; private set; }
+        DownloadHandler handler = new DownloadHandler();
+        long code;
+        public DownloadHandler downloadHandler { get { Read(); return handler; } set { handler = value; } }
+        public long responseCode { get { Read(); return code; } }
 
         public AsyncOperation Send() { return SendWebRequest(); }
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -155,9 +157,9 @@ namespace UnityEngine.Networking
             read = true;
             if (task.IsFaulted || task.IsCanceled) { failure = task.Exception?.GetBaseException().Message ?? "Request timeout"; return; }
             HttpResponseMessage r = task.Result;
-            responseCode = (int)r.StatusCode;
-            downloadHandler.bytes = r.Content.ReadAsByteArrayAsync().Result;
-            if (!r.IsSuccessStatusCode) failure = "HTTP/1.1 " + responseCode + " " + r.ReasonPhrase;
+            code = (int)r.StatusCode;
+            handler.bytes = r.Content.ReadAsByteArrayAsync().Result;
+            if (!r.IsSuccessStatusCode) failure = "HTTP/1.1 " + code + " " + r.ReasonPhrase;
         }
 
         public void Dispose() { }

@@ -1,0 +1,55 @@
+using ArabicSupport;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Job 23: Arabic text.</summary>
+    public class ArabicTests : TestGame
+    {
+        [Fact]
+        public void FixTextComponentsShapeTheirTextOnStart()
+        {
+            var mesh = Host.Make("Mesh").AddComponent<TextMesh>();
+            mesh.gameObject.AddComponent<Fix3dTextCS>().text = "سلام 2";
+            GameObject gui = Host.Make("Gui");
+            gui.AddComponent<GUIText>();
+            var fixGui = gui.AddComponent<FixGUITextCS>();
+            fixGui.text = "سلام 2";
+            fixGui.hinduNumbers = false;
+
+            Engine.Frames(1);
+
+            // seen initial, lam-alef final, meem alone; turned for a left-to-right renderer
+            Assert.Equal("\u0662 \uFEE1\uFEFC\uFEB3", mesh.text);
+            Assert.Equal("2 \uFEE1\uFEFC\uFEB3", gui.GetComponent<GUIText>().text);
+        }
+
+        [Theory]
+        [InlineData("!!بب", "!!\uFE90\uFE91")]      // leading marks go to the end
+        [InlineData("بب.", "\uFE90\uFE91.")]       // a trailing one to the front
+        [InlineData("بب!!!!", "!\uFE90\uFE91!!!")]  // at most three
+        public void FixArabicMovesPunctuationBeforeFixing(string text, string expected)
+        {
+            Assert.Equal(expected, GlobalVariables.FixArabic(text));
+        }
+
+        [Theory]
+        [InlineData("\u0628", false, false, "\uFE8F")]                            // alone
+        [InlineData("\u0628\u0628\u0628", false, false, "\uFE90\uFE92\uFE91")]    // initial, medial, final
+        [InlineData("\u0628\u062F\u0628", false, false, "\uFE8F\uFEAA\uFE91")]    // dal joins only the letter before
+        [InlineData("\u0628\u0621\u0628", false, false, "\uFE8F\uFE80\uFE8F")]    // hamza joins nothing
+        [InlineData("\u0628\u0644\u0627", false, false, "\uFEFC\uFE91")]          // lam-alef, final
+        [InlineData("\u0644\u0623", false, false, "\uFEF7")]                      // lam-alef with hamza, alone
+        [InlineData("\u0628 abc 12", false, false, "abc 12 \uFE8F")]              // Latin and digits keep their order
+        [InlineData("\u0628\u064E\u0628", false, false, "\uFE90\uFE91")]          // diacritics dropped
+        [InlineData("\u0628\u064E\u0628", true, false, "\uFE90\uFE91\u064E")]     // or kept after their letter
+        [InlineData("12", false, true, "\u0661\u0662")]
+        [InlineData("\u0628\u0628\n\u0628", false, false, "\uFE90\uFE91\n\uFE8F")] // line by line
+        public void ArabicFixerShapesAndTurns(string text, bool tashkeel, bool hindu, string expected)
+        {
+            Assert.Equal(expected, ArabicFixer.Fix(text, tashkeel, hindu));
+        }
+    }
+}
