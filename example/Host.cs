@@ -113,16 +113,37 @@ namespace Example
 
         // ---- the player's input ----
 
-        /// <summary>Clicks the active, interactable Button at a path ("Canvas/MainMenu/ButtonPlay") and
-        /// runs one frame. Returns false when there is no such button.</summary>
+        /// <summary>Clicks the active, interactable Button at a path ("Canvas/MainMenu/ButtonPlay"; "PATH#n"
+        /// is the n-th active object at that path, from 0, for items of the same name) and runs one
+        /// frame. Returns false when there is no such button.</summary>
         public static bool Click(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Find(path);
             Button b = go == null ? null : go.GetComponent<Button>();
             if (b == null || !b.interactable || !b.enabled) { Debug.LogWarning("No button to click at " + path); return false; }
             b.onClick.Invoke();
             Engine.Frames(1);
             return true;
+        }
+
+        /// <summary>Types text into the InputField at a path, as the player's keyboard does.</summary>
+        public static bool Type(string path, string text)
+        {
+            GameObject go = Find(path);
+            InputField field = go == null ? null : go.GetComponent<InputField>();
+            if (field == null) { Debug.LogWarning("No input field at " + path); return false; }
+            field.text = text;
+            Engine.Frames(1);
+            return true;
+        }
+
+        static GameObject Find(string path)
+        {
+            int hash = path.LastIndexOf('#');
+            if (hash < 0) return GameObject.Find(path);
+            string p = path.Substring(0, hash);
+            return Engine.AllObjects().Where(g => g.activeInHierarchy && PathOf(g.transform) == p)
+                .ElementAtOrDefault(int.TryParse(path.Substring(hash + 1), out int n) ? n : -1);
         }
 
         public static void Back() { Engine.PressKey(KeyCode.Escape); Engine.Frames(1); }

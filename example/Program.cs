@@ -10,7 +10,9 @@ namespace Example
     /// <summary>
     /// Starts the game: `dotnet run --project example [DATA_FOLDER]`. Unity's part is played by the
     /// engine stand-in; typed commands are the player's input:
-    ///   click PATH   clicks the Button at PATH (for example Canvas/MainMenu/ButtonPlay)
+    ///   click PATH   clicks the Button at PATH (for example Canvas/MainMenu/ButtonPlay; PATH#n is
+    ///                the n-th of several objects at that path, from 0)
+    ///   type PATH TEXT types TEXT into the input field at PATH
     ///   wait SECONDS runs the game for that long
     ///   back         presses the back key (Escape)
     ///   pause        sends the app to the background and back
@@ -40,11 +42,12 @@ namespace Example
                 {
                     case "": continue;
                     case "click": Host.Click(argument); Engine.Run(0.5f); break;
+                    case "type": string[] typed = argument.Split(new[] { ' ' }, 2); Host.Type(typed[0], typed.Length > 1 ? typed[1] : ""); break;
                     case "wait": Engine.Run(float.Parse(argument, CultureInfo.InvariantCulture)); break;
                     case "back": Host.Back(); Engine.Run(0.5f); break;
                     case "pause": Host.Pause(); break;
                     case "quit": return;
-                    default: Console.WriteLine("commands: click PATH, wait SECONDS, back, pause, quit"); continue;
+                    default: Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, back, pause, quit"); continue;
                 }
                 Report(shown, log);
                 if (Application.quitRequested) return;

@@ -170,7 +170,7 @@ public class HelpTest : MonoBehaviour
     {
         if (GlobalVariables.playerName.Contains("UNLOCK_CHAPTER_"))
         {
-            short count = short.Parse(GlobalVariables.playerName.Split('_')[3]);
+            short count = short.Parse(GlobalVariables.playerName.Split('_')[2]);
 
             for (int i = 0; i < count; i++)
             {
