@@ -59,6 +59,7 @@ public class SoundManager : MonoBehaviour
 			// .gameObject throw and stops the rest of Awake.
 			clock			 = transform.Find("Clock").gameObject; ;
 			phone			 = transform.Find("Phone").gameObject; ;
+			money			 = transform.Find("Money").gameObject;
             carSirene        = transform.Find("CarSirene").gameObject; ;
             calling          = transform.Find("Calling").gameObject; ;
             doorNock         = transform.Find("DoorNock").gameObject; ;

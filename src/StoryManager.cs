@@ -267,6 +267,7 @@ public class StoryManager : MonoBehaviour {
                     // showing no longer finds "Color_".
                     listAnswer[i].tex = listAnswer[i].tex.Substring(0, indexOfColor);
                 }
+                listBtnAnswers[i].transform.Find("Text").GetComponent<Text>().color = txtColor;
             }
             else
             {

@@ -8,6 +8,7 @@ namespace Example
         /// <summary>"Loading": the object tagged LoadingController with its bar and texts.</summary>
         static void BuildLoading()
         {
+            ShipBackgrounds();
             GameObject canvas = Host.Make("Canvas");
             canvas.AddComponent<Canvas>();
             GameObject loading = Host.Make("Loading", canvas.transform);

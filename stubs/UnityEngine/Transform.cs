@@ -13,7 +13,17 @@ namespace UnityEngine
 
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion localRotation = Quaternion.identity;
+        Quaternion rotationValue = Quaternion.identity;
+        /// <summary>Kept normalised, as Unity keeps it; a zero quaternion gives the identity.</summary>
+        public Quaternion localRotation
+        {
+            get { return rotationValue; }
+            set
+            {
+                float m = Mathf.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+                rotationValue = m < 1e-6f ? Quaternion.identity : new Quaternion(value.x / m, value.y / m, value.z / m, value.w / m);
+            }
+        }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         public Transform root { get { Transform t = this; while (t.parent != null) t = t.parent; return t; } }
