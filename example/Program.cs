@@ -29,7 +29,7 @@ namespace Example
             Application.logMessageReceived += (text, stack, type) => log.Add("[" + type + "] " + text + (type == LogType.Exception ? " " + stack : ""));
 
             Host.NewRun(data);
-            Engine.Run(0.5f);
+            Engine.Run(Scenes.logoLength + 0.5f);
             var shown = new List<string>();
             Report(shown, log);
 

@@ -348,7 +348,7 @@ namespace UnityEngine
             }
             if (value is Events.UnityEventBase ev) return ev.CloneFor(map);
             Type t = value.GetType();
-            if (!t.IsValueType && t != typeof(string) && t.IsSerializable && !(value is Delegate))
+            if (!t.IsValueType && t != typeof(string) && (t.Attributes & TypeAttributes.Serializable) != 0 && !(value is Delegate))
             {
                 object copy = Activator.CreateInstance(t);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
