@@ -8,8 +8,8 @@ using System.Linq;
 
 namespace OnePF
 {
-    public enum OptionsVerifyMode { VERIFY_EVERYTHING = 0, VERIFY_ONLY_KNOWN = 1, VERIFY_SKIP = 2 }
-    public enum SearchStrategy { INSTALLER = 0, BEST_FIT = 1, INSTALLER_THEN_BEST_FIT = 2 }
+    public enum OptionsVerifyMode { VERIFY_EVERYTHING = 0 }
+    public enum SearchStrategy { INSTALLER_THEN_BEST_FIT = 2 }
 
     public class Options
     {
@@ -31,15 +31,12 @@ namespace OnePF
         public string ItemType { get; internal set; }
         public string Sku { get; internal set; }
         public int PurchaseState { get; internal set; }
-        public string OrderId { get; internal set; }
     }
 
     public class SkuDetails
     {
-        public string ItemType { get; internal set; }
-        public string Sku { get; internal set; }
+        internal string Sku;
         public string Price { get; internal set; }
-        public string Title { get; internal set; }
     }
 
     public class Inventory
@@ -52,9 +49,6 @@ namespace OnePF
 
         public List<SkuDetails> GetAllAvailableSkus() { return skus.Values.ToList(); }
         public List<Purchase> GetAllPurchases() { return purchases.Values.ToList(); }
-        public SkuDetails GetSkuDetails(string sku) { return skus.TryGetValue(sku, out SkuDetails d) ? d : null; }
-        public Purchase GetPurchase(string sku) { return purchases.TryGetValue(sku, out Purchase p) ? p : null; }
-        public bool HasPurchase(string sku) { return purchases.ContainsKey(sku); }
     }
 
     public static class OpenIAB
@@ -74,9 +68,9 @@ namespace OnePF
         {
             var inventory = new Inventory();
             foreach (string sku in inAppSkus.Where(mapped.Contains))
-                inventory.Add(new SkuDetails { ItemType = "inapp", Sku = sku, Price = price, Title = sku });
+                inventory.Add(new SkuDetails { Sku = sku, Price = price });
             foreach (string sku in owned)
-                inventory.Add(new Purchase { ItemType = "inapp", Sku = sku, PurchaseState = 0, OrderId = "test-" + sku });
+                inventory.Add(new Purchase { ItemType = "inapp", Sku = sku, PurchaseState = 0 });
             OpenIABEventManager.RaiseQueryInventorySucceeded(inventory);
         }
 
@@ -86,13 +80,11 @@ namespace OnePF
             {
                 nextPurchaseSucceeds = false;
                 owned.Add(sku);
-                OpenIABEventManager.RaisePurchaseSucceeded(new Purchase { ItemType = "inapp", Sku = sku, PurchaseState = 0, OrderId = "test-" + sku });
+                OpenIABEventManager.RaisePurchaseSucceeded(new Purchase { ItemType = "inapp", Sku = sku, PurchaseState = 0 });
                 return;
             }
-            OpenIABEventManager.RaisePurchaseFailed(6, "Unable to buy item: the store stand-in takes no payment");
+            OpenIABEventManager.RaisePurchaseFailed(6, "Unable to buy item " + sku + ": the store stand-in takes no payment");
         }
-
-        public static void consumeProduct(Purchase purchase) { OpenIABEventManager.RaiseConsumeFailed("Nothing to consume"); }
 
         /// <summary>For tests only: the store reports this SKU as owned from now on.</summary>
         public static void AddOwnedPurchaseForTest(string sku) { owned.Add(sku); }
@@ -119,5 +111,4 @@ public class OpenIABEventManager : UnityEngine.MonoBehaviour
     internal static void RaiseQueryInventorySucceeded(OnePF.Inventory inventory) { queryInventorySucceededEvent?.Invoke(inventory); }
     internal static void RaisePurchaseSucceeded(OnePF.Purchase purchase) { purchaseSucceededEvent?.Invoke(purchase); }
     internal static void RaisePurchaseFailed(int code, string error) { purchaseFailedEvent?.Invoke(code, error); }
-    internal static void RaiseConsumeFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
 }

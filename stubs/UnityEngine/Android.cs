@@ -42,9 +42,7 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) { Record(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Result<T>(methodName); }
-        public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Result<T>(methodName); }
-        public T Get<T>(string fieldName) { return Result<T>(fieldName); }
         public T GetStatic<T>(string fieldName)
         {
             if (fieldName == "currentActivity" && className == "com.unity3d.player.UnityPlayer" && typeof(T) == typeof(AndroidJavaObject))
@@ -52,7 +50,6 @@ namespace UnityEngine
             if (results.ContainsKey(fieldName)) return Result<T>(fieldName);
             return typeof(T) == typeof(string) ? (T)(object)(className + "." + fieldName) : default(T);
         }
-        public void Set<T>(string fieldName, T value) { results[fieldName] = value; }
         public void Dispose() { }
     }
 

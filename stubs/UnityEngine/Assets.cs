@@ -13,10 +13,8 @@ namespace UnityEngine
     {
         public int width { get; protected set; }
         public int height { get; protected set; }
-        public FilterMode filterMode;
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture2D : Texture
     {
@@ -27,9 +25,6 @@ namespace UnityEngine
             this.width = width; this.height = height;
             pixels = Enumerable.Repeat(Color.clear, Math.Max(0, width * height)).ToArray();
         }
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             var block = new Color[blockWidth * blockHeight];
@@ -37,14 +32,7 @@ namespace UnityEngine
                 for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = pixels[(y + j) * width + x + i];
             return block;
         }
-        public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++) pixels[(y + j) * width + x + i] = colors[j * blockWidth + i];
-        }
-        public void ReadPixels(Rect source, int destX, int destY) { }
-        public void Apply() { }
+        public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, pixels.Length); }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         /// <summary>A real PNG of the pixels (RGBA, 8 bits, row 0 of the texture at the bottom).</summary>

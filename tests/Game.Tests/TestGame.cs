@@ -18,6 +18,9 @@ namespace Game.Tests
         {
             Debug.toConsole = false;
             Host.ResetGameStatics();
+            // What a test set on the device or the store stays with that test.
+            AndroidJavaObject.results.Clear();
+            OnePF.OpenIAB.ResetForTest();
             Engine.Start(data);
         }
 
