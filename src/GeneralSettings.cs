@@ -44,7 +44,7 @@ public class GeneralSettings : MonoBehaviour
     public static bool isRewardVideoClicked         = false;
     public static bool isInAppClicked               = false;
 
-    public static readonly string gameName           	= "TeenageCrush";
+    public const string gameName           	= "TeenageCrush";
     public static readonly string gameVersion        	= "1.21.0";
     public static readonly int noOfChapters          	= 13;
 

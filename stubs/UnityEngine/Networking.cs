@@ -30,12 +30,13 @@ namespace UnityEngine
             return client.SendAsync(message);
         }
 
-        /// <summary>The first check one frame or more after sending waits (a bounded real time) for the
-        /// answer, so a request to this machine finishes in a known frame; later checks only look.</summary>
+        /// <summary>As in Unity, a request is never done in the frame it was sent. The first check one
+        /// frame or more after sending waits (a bounded real time) for the answer, so a request to this
+        /// machine finishes in a known frame; later checks only look.</summary>
         internal static bool Done(Task task, int sentFrame, ref bool waited)
         {
-            if (task.IsCompleted) return true;
-            if (!waited && Engine.frameCount > sentFrame)
+            if (Engine.frameCount <= sentFrame) return false;
+            if (!waited)
             {
                 waited = true;
                 try { task.Wait(waitMilliseconds); } catch (AggregateException) { }

@@ -18,7 +18,6 @@ namespace Game.Tests
         const string Scroll = "Canvas/Chapters/ChapterScroll/Scroll";
         const string Settings = "Canvas/GameSettings/SettingPanel/";
 
-        static void Click(string path) { Assert.True(Host.Click(path), path); Engine.Run(0.5f); }
         static string TextAt(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
         static string Item(int i) { return Scroll + "/ButtonEmpty(Clone)#" + i; }
 

@@ -20,7 +20,6 @@ namespace Game.Tests
         void Keep(string text, string stack, LogType type) { log.Add(text); }
         public override void Dispose() { Application.logMessageReceived -= Keep; base.Dispose(); }
 
-        static void Click(string path) { Assert.True(Host.Click(path), path); Engine.Run(0.5f); }
         static Transform Item(int i) { return GameObject.Find(Scroll).GetComponentsInChildren<ScrolItemChapter>()[i].transform; }
         static object[][] Args(string method) { return AndroidJavaObject.calls.Where(c => c.method == method).Select(c => c.args).ToArray(); }
         List<string> Asked() { return log.Where(l => l.StartsWith("Unable to buy item ")).Select(l => l.Split(' ', ':')[4]).ToList(); }

@@ -31,6 +31,13 @@ namespace Game.Tests
             Engine.Run(Scenes.logoLength + 0.5f);
         }
 
+        /// <summary>Clicks the button at the path (it must be there) and lets the game run half a second.</summary>
+        protected static void Click(string path)
+        {
+            Assert.True(Host.Click(path), path);
+            Engine.Run(0.5f);
+        }
+
         public virtual void Dispose()
         {
             try { Directory.Delete(data, true); } catch (IOException) { }
