@@ -18,15 +18,10 @@ namespace EasyFeedback.APIs
     [Serializable]
     public struct List
     {
-        public string id;
-        public string name;
     }
     [Serializable]
     public struct Label
     {
-        public string id;
-        public string name;
-        public string color;
     }
     [Serializable]
     public struct LabelNames
