@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object { }
-
     public struct AnimatorStateInfo
     {
         internal string stateName;
@@ -15,7 +13,6 @@ namespace UnityEngine
         public bool IsName(string name) { return stateName == name; }
         public float normalizedTime { get { return clipLength <= 0 ? 1f : time / clipLength; } }
         public float length { get { return clipLength; } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
     }
 
     public class Animator : Behaviour
@@ -35,8 +32,6 @@ namespace UnityEngine
         bool eventsSent;
 
         public float speed = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public bool applyRootMotion;
 
         public static int StringToHash(string name)
         {
@@ -97,9 +92,7 @@ namespace UnityEngine
         public bool IsTriggerSet(string name) { return parameters.TryGetValue(name, out object v) && v is Trigger; }
         enum Trigger { Set }
 
-        public int layerCount { get { return layers.Count; } }
         public int GetLayerIndex(string layerName) { return layers.IndexOf(layerName); }
-        public string GetLayerName(int index) { return layers[index]; }
         public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
         public float GetLayerWeight(int layerIndex) { return layerIndex == 0 ? 1f : layerWeights.TryGetValue(layerIndex, out float w) ? w : 0f; }
 
@@ -112,7 +105,6 @@ namespace UnityEngine
             Enter(s);
             stateTime = normalizedTime * s.length;
         }
-        public void Rebind() { ResetToDefault(); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

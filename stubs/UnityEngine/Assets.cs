@@ -103,11 +103,9 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, mute;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void PlayOneShot(AudioClip clip) { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
     }
@@ -119,9 +117,9 @@ namespace UnityEngine
         public int sortingOrder;
         public Bounds bounds;
     }
-    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; public bool flipX; }
+    public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Bounds localBounds; }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class ParticleSystem : Component
     {
@@ -138,14 +136,11 @@ namespace UnityEngine
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
         public Color backgroundColor;
-        public float orthographicSize = 5f;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
         public float scaleFactor = 1f;
-        public RenderMode renderMode;
         public int sortingOrder;
     }
     public class CanvasGroup : Behaviour
@@ -195,7 +190,6 @@ namespace UnityEngine
         }
         public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest(LoadFromFile(path)); }
 
-        public string[] GetAllAssetNames() { return (string[])names.Clone(); }
         public Object[] LoadAllAssets() { return LoadAllAssets<Sprite>(); }
         public T[] LoadAllAssets<T>() where T : Object
         {

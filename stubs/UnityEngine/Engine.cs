@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(MonoBehaviour mb, string method, float at, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour mb, string method, float at)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static readonly List<string> sceneOrder = new List<string>();
@@ -49,8 +49,6 @@ namespace UnityEngine
         }
         internal static int SceneIndex(string name) { return sceneOrder.IndexOf(name); }
         internal static string SceneName(int index) { return sceneOrder[index]; }
-        public static bool HasScene(string name) { return builders.ContainsKey(name); }
-        internal static int SceneCount { get { return sceneOrder.Count; } }
 
         /// <summary>Loads a scene now, as the first scene of a run is loaded.</summary>
         public static void LoadScene(string name)
@@ -123,7 +121,6 @@ namespace UnityEngine
                 if (!invokes.Contains(inv) || time < inv.at) continue;
                 invokes.Remove(inv);
                 if (inv.mb.destroyed) continue;
-                if (inv.repeat >= 0) invokes.Add((inv.mb, inv.method, inv.at + Math.Max(inv.repeat, 0.0001f), inv.repeat));
                 MethodInfo m = FindMethod(inv.mb.GetType(), inv.method, null);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + inv.mb.GetType().Name + "." + inv.method + " couldn't be called.");
                 else Invoke(m, inv.mb, null);
@@ -471,7 +468,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat) { invokes.Add((mb, method, time + delay, repeat)); }
+        internal static void AddInvoke(MonoBehaviour mb, string method, float delay) { invokes.Add((mb, method, time + delay)); }
         internal static void CancelInvoke(MonoBehaviour mb, string method) { invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method)); }
         internal static bool IsInvoking(MonoBehaviour mb, string method) { return invokes.Any(i => i.mb == (object)mb && i.method == method); }
     }

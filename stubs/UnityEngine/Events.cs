@@ -26,9 +26,6 @@ namespace UnityEngine.Events
         public void AddPersistentListener(Object target, string method) { persistent.Add(new Persistent { target = target, method = method }); }
         public void AddPersistentListener(Object target, string method, object argument) { persistent.Add(new Persistent { target = target, method = method, argument = argument, hasArgument = true }); }
 
-        public int GetPersistentEventCount() { return persistent.Count; }
-        public string GetPersistentMethodName(int index) { return persistent[index].method; }
-        public Object GetPersistentTarget(int index) { return persistent[index].target; }
         public void SetPersistentListenerState(int index, UnityEventCallState state) { persistent[index].state = state; }
         public void RemoveAllListeners() { runtime.Clear(); }
 
@@ -100,9 +97,8 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position, delta;
+        public Vector2 position;
         public bool dragging;
-        public GameObject pointerPress;
     }
 
     public class EventSystem : UIBehaviour
@@ -125,8 +121,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get { return Engine.SceneIndex(name); } }
-        public bool isLoaded { get { return name == Engine.activeScene; } }
-        public bool IsValid() { return !string.IsNullOrEmpty(name); }
     }
 
     /// <summary>A load happens at the end of the frame it was asked in: everything but the objects kept
@@ -134,7 +128,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static int sceneCountInBuildSettings { get { return Engine.SceneCount; } }
 
         public static Scene GetActiveScene() { return new Scene { name = Engine.activeScene }; }
         public static void LoadScene(string sceneName) { Engine.pendingLoads.Add((sceneName, null)); }

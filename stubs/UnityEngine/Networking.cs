@@ -149,8 +149,6 @@ namespace UnityEngine.Networking
 
         public bool isDone { get { return task != null && WebStandIn.Done(task, sentFrame, ref waited); } }
         public string error { get { Read(); return failure; } }
-        public bool isNetworkError { get { Read(); return failure != null && responseCode == 0; } }
-        public bool isHttpError { get { Read(); return responseCode >= 400; } }
 
         void Read()
         {

@@ -140,8 +140,6 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public Vector2 size { get { return new Vector2(width, height); } }
         public Vector2 position { get { return new Vector2(x, y); } }
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
     }
 
     public struct Bounds
@@ -158,22 +156,13 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            return Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
-        }
     }
 
     public static class Random
     {
         static System.Random random = new System.Random();
-        public static void InitState(int seed) { random = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
         public static float value { get { return (float)random.NextDouble(); } }
@@ -191,7 +180,6 @@ namespace UnityEngine
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
     public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
 
     public static class Screen
@@ -201,7 +189,6 @@ namespace UnityEngine
         /// <summary>The device's dots per inch; a setting here.</summary>
         public static float dpi = 420f;
         public static int sleepTimeout;
-        public static ScreenOrientation orientation = ScreenOrientation.Portrait;
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, RightShift = 303, LeftShift = 304, Mouse0 = 323 }
@@ -210,11 +197,6 @@ namespace UnityEngine
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
         public static bool GetKey(KeyCode key) { return Engine.keysDown.Contains(key); }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static int touchCount { get { return 0; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
@@ -228,8 +210,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? ""); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 
         /// <summary>When false the console stays quiet; the log event is still raised.</summary>
         public static bool toConsole = true;
@@ -258,14 +238,12 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Dir("persistent"); } }
         public static string temporaryCachePath { get { return Dir("cache"); } }
         public static string dataPath { get { return Dir("data"); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
         static string Dir(string name) { string d = Path.Combine(dataFolder, name); Directory.CreateDirectory(d); return d; }
 
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static bool isEditor = false;
         public static int targetFrameRate;
         public static string version = "1.0";
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
 
         public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL " + url); }
         public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
@@ -306,7 +284,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
@@ -382,7 +359,6 @@ namespace UnityEngine
         public virtual bool isDone { get { return done; } internal set { done = value; } }
         public virtual float progress { get { return fraction; } internal set { fraction = value; } }
         public bool allowSceneActivation = true;
-        public int priority;
         internal int requestedFrame;
     }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public struct TextGenerationSettings
     {
@@ -40,7 +39,6 @@ namespace UnityEngine
         public IList<UILineInfo> lines { get { return lineList; } }
         public IList<UIVertex> verts { get { return vertList; } }
         public int lineCount { get { return lineList.Count; } }
-        public int characterCount { get { return vertList.Count / 4; } }
 
         public bool Populate(string str, TextGenerationSettings settings)
         {
@@ -92,7 +90,6 @@ namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
     {
-        public bool IsActive() { return isActiveAndEnabled; }
     }
 }
 
@@ -104,26 +101,19 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
-        public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
-        public void SetAllDirty() { }
     }
 
-    public class MaskableGraphic : Graphic { public bool maskable = true; }
+    public class MaskableGraphic : Graphic { }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
         public Font font;
         public int fontSize = 14;
-        public FontStyle fontStyle;
         public TextAnchor alignment;
         public HorizontalWrapMode horizontalOverflow;
         public VerticalWrapMode verticalOverflow;
-        public bool resizeTextForBestFit;
-        public int resizeTextMinSize = 10, resizeTextMaxSize = 40;
         public float lineSpacing = 1f;
         public bool supportRichText = true;
 
@@ -146,11 +136,8 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
         public Type type;
         public float fillAmount = 1f;
-        public bool preserveAspect;
-        public void SetNativeSize() { }
     }
 
     public class RawImage : MaskableGraphic { public Texture texture; }
@@ -158,10 +145,8 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         public Image image { get { return GetComponent<Image>(); } }
         public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
-        public bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable
@@ -175,14 +160,12 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue, maxValue = 1f;
-        public bool wholeNumbers;
         float current;
         public float value
         {
             get { return current; }
             set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == current) return; current = v; onValueChanged.Invoke(v); }
         }
-        public float normalizedValue { get { return maxValue == minValue ? 0 : (current - minValue) / (maxValue - minValue); } }
     }
 
     public class Scrollbar : Selectable
@@ -190,7 +173,6 @@ namespace UnityEngine.UI
         public class ScrollEvent : UnityEvent<float> { }
         public ScrollEvent onValueChanged = new ScrollEvent();
         public float size = 0.2f;
-        public int numberOfSteps;
         float current;
         public float value
         {
@@ -204,7 +186,6 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public RectTransform content;
-        public bool horizontal = true, vertical = true;
         public Scrollbar horizontalScrollbar, verticalScrollbar;
         public Vector2 velocity;
         Vector2 position;
@@ -221,9 +202,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public float horizontalNormalizedPosition { get { return position.x; } set { normalizedPosition = new Vector2(value, position.y); } }
-        public float verticalNormalizedPosition { get { return position.y; } set { normalizedPosition = new Vector2(position.x, value); } }
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 
     public class Toggle : Selectable
@@ -234,17 +212,14 @@ namespace UnityEngine.UI
         bool on;
         public bool isOn { get { return on; } set { if (value == on) return; on = value; onValueChanged.Invoke(value); } }
     }
-    public class ToggleGroup : UIBehaviour { public bool allowSwitchOff; }
+    public class ToggleGroup : UIBehaviour { }
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
         public class OnChangeEvent : UnityEvent<string> { }
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public Text textComponent;
         public Graphic placeholder;
-        public int characterLimit;
         string current = "";
         public string text { get { return current; } set { current = value ?? ""; if (textComponent != null) textComponent.text = current; onValueChanged.Invoke(current); } }
         public bool isFocused { get { return EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject; } }
