@@ -14,12 +14,7 @@ namespace Example
             app.AddComponent<EscapeButton>();
             LanguageManager language = Languages(app);
 
-            GameObject canvas = Host.Make("Canvas");
-            canvas.AddComponent<Canvas>();
-            MenuManager menus = canvas.AddComponent<MenuManager>();
-            ScenaControler scena = canvas.AddComponent<ScenaControler>();
-            canvas.AddComponent<AudioSource>();
-            scena.backgrounds = StoryBackgrounds();
+            GameObject canvas = SceneCanvas(out MenuManager menus, out ScenaControler scena);
             TransitionCover(canvas.transform);
 
             GameObject endMenu = Host.Make("MainMenu", canvas.transform);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,11 +20,7 @@ namespace Example
             EscapeButton escape = app.AddComponent<EscapeButton>();
             LanguageManager language = Languages(app);
 
-            GameObject canvas = Host.Make("Canvas");
-            canvas.AddComponent<Canvas>();
-            MenuManager menus = canvas.AddComponent<MenuManager>();
-            ScenaControler scena = canvas.AddComponent<ScenaControler>();
-            canvas.AddComponent<AudioSource>();
+            GameObject canvas = SceneCanvas(out MenuManager menus, out ScenaControler scena);
             TransitionCover(canvas.transform);
 
             GameObject startLanguage = Host.Menu("StartLanguage", canvas.transform);
@@ -146,7 +141,6 @@ namespace Example
             menus.CurrentMenu = mainMenu.GetComponent<Menu>();
             menus.disabledObjects = new[] { startLanguage };
             language.arrAllMeniWithLanguage = new[] { startLanguage, mainMenu, settings, insertName, needToComplete, areYouSure, feedback };
-            scena.backgrounds = StoryBackgrounds();
 
             // The test panel's tools: the chapter button and "TestCoshka", one button a scene named
             // by its index.
@@ -184,7 +178,7 @@ namespace Example
             GameObject item = Host.Make(name, parent);
             item.AddComponent<Image>();
             item.AddComponent<Button>();
-            int count = XElement.Parse(Resources.Load<TextAsset>("XML/StoryBook").text).Elements("chapter").Count();
+            int count = Book().Elements("chapter").Count();
             item.AddComponent<ScrolItemChapter>().spriteChapterThumb = Enumerable.Range(1, count).Select(i => Sprite.Blank("Chapter_" + i)).ToArray();
             Host.Make("Chapter_Img", item.transform).AddComponent<Image>();
             Host.Make("Image", item.transform).AddComponent<Image>();

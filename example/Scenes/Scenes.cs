@@ -21,9 +21,29 @@ namespace Example
             Engine.RegisterScene("MainMenu", BuildMainMenu);
             Engine.RegisterScene("Loading", BuildLoading);
             Engine.RegisterScene("EndMenu", BuildEndMenu);
-            var book = XElement.Parse(Resources.Load<TextAsset>("XML/StoryBook").text);
-            foreach (string scene in book.Descendants("scene").Select(s => (string)s.Attribute("name")))
+            foreach (string scene in Book().Descendants("scene").Select(s => (string)s.Attribute("name")))
                 Engine.RegisterScene(scene, BuildStory);
+        }
+
+        static XElement book;
+
+        /// <summary>The shipped story book (XML/StoryBook), read once.</summary>
+        static XElement Book()
+        {
+            return book ?? (book = XElement.Parse(Resources.Load<TextAsset>("XML/StoryBook").text));
+        }
+
+        /// <summary>"Canvas" of a scene that ScenaControler runs: Canvas, MenuManager, ScenaControler
+        /// with the Backgrounds asset, and the scene's AudioSource.</summary>
+        static GameObject SceneCanvas(out MenuManager menus, out ScenaControler scena)
+        {
+            GameObject canvas = Host.Make("Canvas");
+            canvas.AddComponent<Canvas>();
+            menus = canvas.AddComponent<MenuManager>();
+            scena = canvas.AddComponent<ScenaControler>();
+            scena.backgrounds = StoryBackgrounds();
+            canvas.AddComponent<AudioSource>();
+            return canvas;
         }
     }
 }

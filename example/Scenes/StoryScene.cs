@@ -23,12 +23,7 @@ namespace Example
             app.AddComponent<EscapeButton>();
             app.AddComponent<Aplikacija>();
 
-            GameObject canvas = Host.Make("Canvas");
-            canvas.AddComponent<Canvas>();
-            MenuManager menus = canvas.AddComponent<MenuManager>();
-            ScenaControler scena = canvas.AddComponent<ScenaControler>();
-            scena.backgrounds = StoryBackgrounds();
-            canvas.AddComponent<AudioSource>();
+            GameObject canvas = SceneCanvas(out MenuManager menus, out ScenaControler scena);
 
             // The background pans to the speaker's side (its tag), moves aside for the look menu;
             // layer 1 is the prologue.
@@ -52,8 +47,7 @@ namespace Example
             foreach (string moment in new[] { "Moment", "Moment2", "Moment3", "Moment4", "Moment5", "Moment6", "Moment7", "MomentShare", "FoundPhoto", "FoundItem", "Unconscious" })
                 Host.Make(moment, talk);
             Host.Label("Text", Host.Make("Frame", Host.Make("MomentWithText", talk).transform).transform);
-            var book = XElement.Parse(Resources.Load<TextAsset>("XML/StoryBook").text);
-            foreach (XElement actor in book.Elements("actor"))
+            foreach (XElement actor in Book().Elements("actor"))
                 Actor(talk, (string)actor.Attribute("name"), (string)actor.Attribute("isAnima2D") == "1");
 
             // The text box types into child 0; its open clip ends with AnimScaleFinish.
