@@ -226,6 +226,9 @@ public class TextBox : MonoBehaviour
     public void EndOfLine()                                                                     //we tap End Button
     {
         // Shows the whole current line. It needs a stored line, which the choice menus clear.
+        StopCoroutine("ShowText");                                                              //stop typing over the whole line
+        pero.SetActive(false);
+        _actorManager.CurrentActorStopTalk();
         textLine.text = FormatLine(_line.textLine);                                             //show whole text of textLine
         isShowTextProgress = false;                                                             //text was shown
 
@@ -249,6 +252,7 @@ public class TextBox : MonoBehaviour
     {
 		if (_line != null)
         {
+			StopCoroutine("ShowText");
 			StartCoroutine("ShowText", FormatLine(_line.textLine));
 		}
     }

@@ -38,7 +38,7 @@ public class TextScaler : MonoBehaviour
         yield return null;
         if (GetComponent<RectTransform>().sizeDelta.x > textContainerSize)
         {
-            GetComponent<Text>().fontSize = (int)(GetComponent<Text>().fontSize * textContainerSize / GetComponent<RectTransform>().sizeDelta.x);
+            GetComponent<Text>().fontSize = (int)(fontSize * textContainerSize / GetComponent<RectTransform>().sizeDelta.x);
         }
         inCoroutine = false;
     }

@@ -77,7 +77,10 @@ namespace Example
             foreach (GameObject answer in story.listBtnAnswersHairClothes)
                 foreach (string part in new[] { "Thumb", "Selection" }) Host.Make(part, answer.transform).AddComponent<Image>();
             Host.MakeButton("ButtonConfirm", story.choiceserHairClothes.transform, story, "ConfirmChoseAnswer");
-            story.listAnswerThumbs = new[] { "Casual", "Elegant", "Sport" }.Select(s => Sprite.Blank("Thumb_Clothes" + s)).ToArray();
+            // One thumbnail for each style of the player's, named "Thumb_" + the answers' tex.
+            story.listAnswerThumbs = new[] { "ClothesCasual", "ClothesElegant", "ClothesSport", "ClothesWitch", "HairStraight", "HairBun", "HairCurls",
+                "HairWitch", "HairPrincess", "HairCatwoman", "MakeUpNoMakeUp", "MakeUpStyle1", "MakeUpWitch", "MakeUpPrincess", "MakeUpCatwoman",
+                "CostumeWitch", "CostumePrincess", "CostumeCatwoman" }.Select(s => Sprite.Blank("Thumb_" + s)).ToArray();
 
             story._menuManager = menus;
             story._actorManager = actors;

@@ -197,6 +197,9 @@ namespace UnityEngine
             mb.awoken = true;
             Call(mb, "Awake");
             if (!mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
+            // Unity sends OnApplicationPause(false) to each script as it starts, just after Awake.
+            MethodInfo pause = mb.destroyed ? null : FindMethod(mb.GetType(), "OnApplicationPause", false);
+            if (pause != null) Invoke(pause, mb, false);
         }
 
         internal static void ActivationChanged(GameObject go, bool active)

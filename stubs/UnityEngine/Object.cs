@@ -247,7 +247,8 @@ namespace UnityEngine
         {
             MethodInfo m = Engine.FindMethod(GetType(), methodName, value);
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
-            return Engine.StartCoroutine(this, routine, methodName);
+            // A method that hands back no enumerator has run in full; there is nothing to resume.
+            return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.stack.Contains(routine)); }

@@ -28,9 +28,9 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(1000f, 40, 40)]
-        [InlineData(3240f, 1, 20)] // twice the 1620 the screen gives
-        public void TextScalerShrinksTextWiderThanTheScreen(float width, int min, int max)
+        [InlineData(1000f, 40)]
+        [InlineData(3240f, 20)] // twice the 1620 the screen gives
+        public void TextScalerShrinksTextWiderThanTheScreen(float width, int size)
         {
             GameObject title = Host.Make("Title", null, false);
             Text text = title.AddComponent<Text>();
@@ -38,7 +38,7 @@ namespace Game.Tests
             title.AddComponent<TextScaler>().fontSize = 40;
             title.SetActive(true);
             Engine.Frames(3);
-            Assert.InRange(text.fontSize, min, max);
+            Assert.Equal(size, text.fontSize);
         }
 
         [Fact]

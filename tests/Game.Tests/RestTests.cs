@@ -19,7 +19,6 @@ namespace Game.Tests
             var collector = Host.Make("Logs").AddComponent<LogCollector>();
             Debug.LogWarning("first line");
             string folder = Path.Combine(Application.persistentDataPath, "Logs");
-            Engine.ApplicationPause(false); // as Unity calls it when the app starts
             GeneralSettings.interstitialShown = true;
             Engine.ApplicationPause(true);
             GeneralSettings.interstitialShown = false;

@@ -61,11 +61,10 @@ namespace Game.Tests
             Assert.False(Shown("ButtonNext"));
 
             Host.Click("Canvas/Panel/ButtonEOL");
+            Engine.Run(1f); // the typing stops: the whole line stays
             Assert.Equal("The first day at a new school. The halls smell of fresh paint.", Box.text.Replace("\n", ""));
             Assert.True(Shown("ButtonNext"));
-            Assert.False(Shown("ButtonEOL"));
-
-            Until(() => !Story._textBox.pero.activeSelf);
+            Assert.False(Shown("ButtonEOL") || Story._textBox.pero.activeSelf);
             Next();
             Read();
             Next();
@@ -88,7 +87,7 @@ namespace Game.Tests
             Typing();
             Host.Click("Canvas/Panel/ButtonEOL");
             Engine.Frames(2);
-            Assert.Equal("He wants to walk me home. What do I say?   ", Box.text.Replace("\n", ""));
+            Assert.Equal("He wants to walk me home. What do I say?", Box.text.Replace("\n", ""));
             Assert.True(Shown("ButtonNext"));
         }
 
@@ -244,6 +243,21 @@ namespace Game.Tests
             Run("Dance_Now");
             Application.logMessageReceived -= keep;
             Assert.Equal(new[] { "Ne postoji HANDLER za funkciju : Dance" }, log);
+        }
+
+        [Fact]
+        public void SkipOnALineOfTheSameSpeakerTypesOnlyTheLineAfterIt()
+        {
+            Open(item: 1);
+            Read();
+            List<Line> lines = ((StoryLine)GlobalVariables.storyBook.GetCurrentScene().listStoryItems[1]).listLines;
+            lines[1].actor = "Steven";
+            lines[1].actions.Add(new ActionStory("Skip_1"));
+            lines.Add(new Line { actor = "Steven", textLine = "After the skip." });
+            Next();
+            Read();
+            Engine.Run(3f);
+            Assert.StartsWith("After the skip.", Box.text);
         }
 
         [Fact]
