@@ -119,6 +119,7 @@ namespace Example
 
             GameObject test = Host.Make("TestON", canvas.transform, false);
             Host.Label("Text", Host.MakeButton("TestChapter", test.transform).transform, "Chapter 1");
+            Host.Label("Text", Host.MakeButton("TestScene", test.transform, scena, "LoadTestScene").transform, "Look tester");
 
             // Each menu button shows its menu and tells the back key what is open.
             Show(play, menus, chapters, escape, "chapters");

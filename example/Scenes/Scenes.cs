@@ -21,6 +21,7 @@ namespace Example
             Engine.RegisterScene("MainMenu", BuildMainMenu);
             Engine.RegisterScene("Loading", BuildLoading);
             Engine.RegisterScene("EndMenu", BuildEndMenu);
+            Engine.RegisterScene("scene_test", BuildTest);
             foreach (string scene in Book().Descendants("scene").Select(s => (string)s.Attribute("name")))
                 Engine.RegisterScene(scene, BuildStory);
         }

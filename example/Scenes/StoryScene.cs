@@ -103,7 +103,7 @@ namespace Example
         /// <summary>"Actor_&lt;name&gt;": tagged with its side; its open clip hands it the text box
         /// (narrators by ActorFinishRightToLeft, which does not skip them; 0.5 s, so that at story speed
         /// 10 the box's close and reopen do not fall in one frame); an Anima2D actor holds
-        /// "AnimaHolder/&lt;name&gt;" with ActorControl and its emotion, Talk and StraightEyes layers.</summary>
+        /// its Rig, the player's dressed.</summary>
         static void Actor(Transform talk, string name, bool anima)
         {
             GameObject actor = Host.Make("Actor_" + name, talk);
@@ -112,11 +112,8 @@ namespace Example
             actor.AddComponent<AnimationEventController>();
             if (anima)
             {
-                GameObject rig = Host.Make(name, Host.Make("AnimaHolder", actor.transform).transform);
-                Animator a = rig.AddComponent<Animator>().AddLoopState("Neutral", 2f);
-                foreach (string layer in Enum.GetNames(typeof(GlobalEnum.ActorEmotion)).Skip(1).Concat(new[] { "Talk", "StraightEyes" })) a.AddLayer(layer);
-                ActorControl control = rig.AddComponent<ActorControl>();
-                if (name == "Me") Dress(control, rig.transform);
+                ActorControl control = Rig(actor.transform, name);
+                if (name == "Me") Dress(control, control.transform);
             }
             GameObject holder = Host.Make("HolderTexBox", actor.transform);
             Host.OpenClose(holder);
@@ -131,6 +128,16 @@ namespace Example
                 Host.Make("mala", clock.transform);
                 Host.Make("velika", clock.transform);
             }
+        }
+
+        /// <summary>"AnimaHolder/&lt;name&gt;" under the parent: the Anima2D rig, with ActorControl and
+        /// its emotion, Talk and StraightEyes layers.</summary>
+        static ActorControl Rig(Transform parent, string name)
+        {
+            GameObject rig = Host.Make(name, Host.Make("AnimaHolder", parent).transform);
+            Animator a = rig.AddComponent<Animator>().AddLoopState("Neutral", 2f);
+            foreach (string layer in Enum.GetNames(typeof(GlobalEnum.ActorEmotion)).Skip(1).Concat(new[] { "Talk", "StraightEyes" })) a.AddLayer(layer);
+            return rig.AddComponent<ActorControl>();
         }
 
         /// <summary>The player's slots and styles: SpriteMeshes named "&lt;slot&gt;_&lt;style&gt;", and

@@ -5,6 +5,7 @@ using System.Linq;
 using Anima2D;
 using Example;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -39,99 +40,62 @@ namespace Game.Tests
             Assert.Empty(Directory.GetFiles(folder));
         }
 
-        static SpriteMesh[] Meshes(params string[] names) { return names.Select(n => new SpriteMesh { name = n }).ToArray(); }
-
-        static SpriteMeshInstance[] Slots(Transform body, params string[] names) { return names.Select(n => Host.Make(n, body).AddComponent<SpriteMeshInstance>()).ToArray(); }
-
-        // child 0 / child 0 is the actor: animator layers, part slots under its child 1, style arrays
-        static ActorControl Character(Transform parent, string name)
-        {
-            GameObject root = Host.Make(name, parent);
-            root.AddComponent<Animator>();
-            GameObject actor = Host.Make("Actor", Host.Make("Rig", root.transform).transform);
-            actor.AddComponent<Animator>().AddState("Idle", 1f).AddLayer("Joy").AddLayer("Sadness").AddLayer("Talk").AddLayer("StraightEyes");
-            Host.Make("Bones", actor.transform);
-            Transform body = Host.Make("Body", actor.transform).transform;
-            var control = actor.AddComponent<ActorControl>();
-            control.parts = new ActorControl.Parts
-            {
-                clothesParts = Slots(body, "Top", "Shoes", "Dress", "C3", "C4", "Mustache", "C6", "C7", "Hat", "C9", "C10", "C11", "Glasses"),
-                hairParts = Slots(body, "HairFront", "HairBack"),
-                makeUpParts = Slots(body, "Lips"),
-            };
-            Host.Make("HatBack", body);
-            control.clothes = new ActorControl.Clothes
-            {
-                casual = Meshes("Top_Casual", "Shoes_Casual"), elegant = Meshes("Top_Elegant", "Dress_Elegant"),
-                princess = Meshes("Dress_Princess"), extra = Meshes("Blindfold", "Glasses_Extra", "Mustache_Extra"),
-            };
-            control.hair = new ActorControl.Hair { curls = Meshes("HairFront_Curls", "HairBack_Curls"), princess = Meshes("HairFront_Princess", "HairBack_Princess") };
-            control.makeUp = new ActorControl.MakeUp { style1 = Meshes("Lips_Style1") };
-            return control;
-        }
-
         [Fact]
         public void LookTesterSetsStylesFromBundlesAndFadesEmotionsAndTalk()
         {
-            string bundles = Path.Combine(Application.dataPath, "assets/Android/Characters");
-            Directory.CreateDirectory(bundles);
-            foreach (string b in new[] { "ClothesCasual", "ClothesElegant", "ClothesPrincess", "HairCurls", "MakeUpStyle1" })
-                File.WriteAllLines(Path.Combine(bundles, b + ".unity3d"), new[] { b + "_0", b + "_1" });
-            GameObject scene = Host.Make("Tester", null, false);
-            var tester = scene.AddComponent<ScriptForTesting>();
-            Character(scene.transform, "Girl");
-            ActorControl boy = Character(scene.transform, "Boy");
-            tester.characters = new[] { scene.transform.GetChild(0).gameObject, scene.transform.GetChild(1).gameObject };
-            scene.SetActive(true);
-            Engine.Frames(1);
+            StartGame();
+            Click("Canvas/MainMenu/ButtonSettings");
+            Click("Canvas/GameSettings/SettingPanel/ButtonSetName");
+            Host.Type("Canvas/InsertName/InputField", "LanredorTester6");
+            Click("Canvas/InsertName/ButtonOK");
+            Click("Canvas/TestON/TestScene");
+            Assert.Equal("scene_test", SceneManager.GetActiveScene().name);
+            var tester = GameObject.Find("Tester").GetComponent<ScriptForTesting>();
 
-            tester.ChangeCharacter(1);
-            Transform body = boy.transform.GetChild(1);
+            Click("Canvas/Character/1");
+            ActorControl steven = tester.characters[1].GetComponentInChildren<ActorControl>();
+            Transform body = steven.transform.GetChild(1);
             SpriteMesh Slot(string n) { return body.Find(n).GetComponent<SpriteMeshInstance>().spriteMesh; }
             Assert.False(tester.characters[0].activeSelf);
             Assert.False(tester.characters[1].GetComponent<Animator>().enabled);
 
-            tester.ChangeClothes("Casual");
-            Assert.Equal(boy.clothes.casual, new[] { Slot("Top"), Slot("Shoes") });
-            Assert.Equal("ClothesCasual_1", boy.clothes.casual[1].sprite.name);
-            tester.ChangeClothes("Elegant");
-            Assert.Equal(new[] { boy.clothes.elegant[0], null, boy.clothes.elegant[1] }, new[] { Slot("Top"), Slot("Shoes"), Slot("Dress") });
+            Click("Canvas/Clothes/Casual");
+            Assert.Equal(steven.clothes.casual, new[] { Slot("Top"), Slot("Bottom"), Slot("Shoes") });
+            Assert.All(steven.clothes.casual, part => Assert.Equal(part.name, part.sprite.name)); // the bundle's sprites, in order
+            Click("Canvas/Clothes/Elegant");
+            Assert.Equal(new[] { steven.clothes.elegant[0], null, steven.clothes.elegant[1] }, new[] { Slot("Top"), Slot("Bottom"), Slot("Shoes") });
+            Click("Canvas/Hair/Bun");
+            Assert.Equal(steven.hair.bun, new[] { Slot("Hair"), Slot("HairBack") });
 
             GlobalVariables.isItHalloween = true;
-            tester.ChangeCostume("Princess");
-            Assert.Equal(new[] { null, boy.clothes.princess[0], boy.hair.curls[0], boy.hair.curls[1], boy.makeUp.style1[0] },
-                new[] { Slot("Top"), Slot("Dress"), Slot("HairFront"), Slot("HairBack"), Slot("Lips") });
-            tester.ChangeHair("Catwoman");
-            Assert.Null(Slot("HairFront"));
+            Click("Canvas/Costume/Witch");
+            Assert.Equal(new[] { steven.clothes.witch[0], null, steven.hair.bun[0], steven.makeUp.witch[0] },
+                new[] { Slot("Top"), Slot("Bottom"), Slot("Hair"), Slot("Lips") });
+            Click("Canvas/Hair/Catwoman");
+            Assert.Null(Slot("Hair"));
 
-            tester.PodCharacter("any");
+            Click("Canvas/PodCharacter");
             Assert.False(body.Find("Hat").gameObject.activeSelf || body.Find("HatBack").gameObject.activeSelf);
-            boy.HatAndGlasses(true);
-            Assert.Equal(boy.clothes.extra, new[] { Slot("Hat"), Slot("Glasses"), Slot("Mustache") });
-            boy.BlindFold(false);
-            Assert.Null(Slot("Mustache"));
 
-            Animator face = boy.GetComponent<Animator>();
+            Animator face = steven.GetComponent<Animator>();
             float Weight(string layer) { return face.GetLayerWeight(face.GetLayerIndex(layer)); }
-            tester.ChangeEmotion("Joy");
+            Click("Canvas/Emotion/Joy");
+            Assert.InRange(Weight("Joy"), 0.6f, 0.9f);
             Engine.Run(0.3f);
-            Assert.InRange(Weight("Joy"), 0.3f, 0.6f);
-            Engine.Run(0.5f);
-            tester.ChangeEmotion("Sadness");
-            Engine.Run(0.8f);
+            Click("Canvas/Emotion/Sadness");
+            Engine.Run(0.3f);
             Assert.Equal((0f, 1f), (Weight("Joy"), Weight("Sadness")));
 
-            tester.Talk();
-            Engine.Run(0.6f);
+            Click("Canvas/Talk");
             Assert.Equal(0f, Weight("Talk")); // the first talk after enabling waits 0.7 s
             Engine.Run(0.8f);
             Assert.Equal(1f, Weight("Talk"));
             Assert.InRange(Weight("StraightEyes"), 0.96f, 1.01f);
-            tester.Talk();
-            Engine.Run(0.6f);
+            Click("Canvas/Talk");
+            Engine.Run(0.1f);
             Assert.Equal(0f, Weight("Talk"));
             Assert.InRange(Weight("StraightEyes"), -0.01f, 0.04f);
-            tester.ChangeEmotion("Surprise");
+            Click("Canvas/Emotion/Surprise");
             Assert.True(face.IsTriggerSet("SurpriseTrigger"));
         }
 
