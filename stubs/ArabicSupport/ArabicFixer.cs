@@ -2,8 +2,8 @@
 // that draws left to right. Written from its callers: line by line, each Arabic letter takes the
 // presentation form its neighbours ask for (isolated, final, initial or medial; lam and alef make
 // one ligature), then the line is turned right to left, with runs of Latin letters and digits kept
-// in reading order. Diacritics are dropped unless showTashkeel; 0-9 become Arabic-Indic digits
-// when useHinduNumbers.
+// in reading order and punctuation at its ends left where it stands. Diacritics are dropped unless
+// showTashkeel; 0-9 become Arabic-Indic digits when useHinduNumbers.
 using System.Collections.Generic;
 using System.Text;
 
@@ -84,24 +84,30 @@ namespace ArabicSupport
             return sb.ToString();
         }
 
+        const string Unhandled = ".!?:;-\"'";
+
         /// <summary>Reverses a line, keeping runs of Latin letters and digits (with what lies between
-        /// them) in reading order and diacritics after their letter.</summary>
+        /// them) in reading order and diacritics after their letter. The punctuation the plug-in does
+        /// not handle (Unhandled, which GlobalVariables.FixArabic moves) stays at the ends.</summary>
         static string Turn(string s)
         {
+            int first = 0, last = s.Length;
+            while (first < last && Unhandled.IndexOf(s[first]) >= 0) first++;
+            while (last > first && Unhandled.IndexOf(s[last - 1]) >= 0) last--;
             var parts = new List<string>();
-            for (int i = 0; i < s.Length;)
+            for (int i = first; i < last;)
             {
                 int end = i + 1;
                 if (IsLtr(s[i]))
                 {
-                    for (int j = i; j < s.Length && !IsRtl(s[j]); j++) if (IsLtr(s[j])) end = j + 1;
+                    for (int j = i; j < last && !IsRtl(s[j]); j++) if (IsLtr(s[j])) end = j + 1;
                 }
-                else while (end < s.Length && IsMark(s[end])) end++;
+                else while (end < last && IsMark(s[end])) end++;
                 parts.Add(s.Substring(i, end - i));
                 i = end;
             }
             parts.Reverse();
-            return string.Concat(parts);
+            return s.Substring(0, first) + string.Concat(parts) + s.Substring(last);
         }
     }
 }

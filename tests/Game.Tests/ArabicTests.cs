@@ -27,9 +27,9 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("!!بب", "!!\uFE90\uFE91")]      // leading marks go to the end
-        [InlineData("بب.", "\uFE90\uFE91.")]       // a trailing one to the front
-        [InlineData("بب!!!!", "!\uFE90\uFE91!!!")]  // at most three
+        [InlineData("!!بب", "\uFE90\uFE91!!")]      // leading marks go to the end
+        [InlineData("بب.", ".\uFE90\uFE91")]       // a trailing one to the front
+        [InlineData("بب!!!!", "!!!\uFE90\uFE91!")]  // at most three
         public void FixArabicMovesPunctuationBeforeFixing(string text, string expected)
         {
             Assert.Equal(expected, GlobalVariables.FixArabic(text));
@@ -47,6 +47,7 @@ namespace Game.Tests
         [InlineData("\u0628\u064E\u0628", true, false, "\uFE90\uFE91\u064E")]     // or kept after their letter
         [InlineData("12", false, true, "\u0661\u0662")]
         [InlineData("\u0628\u0628\n\u0628", false, false, "\uFE90\uFE91\n\uFE8F")] // line by line
+        [InlineData("!\u0628 \u0628.", false, false, "!\uFE8F \uFE8F.")]         // punctuation at the ends stays
         public void ArabicFixerShapesAndTurns(string text, bool tashkeel, bool hindu, string expected)
         {
             Assert.Equal(expected, ArabicFixer.Fix(text, tashkeel, hindu));
