@@ -155,11 +155,14 @@ namespace Example
             Engine.ApplicationPause(false);
         }
 
-        /// <summary>The active Text components on screen, as "path: text".</summary>
+        /// <summary>The active Text components on screen, with the text meshes and GUI texts, as "path: text".</summary>
         public static List<string> ScreenTexts()
         {
-            return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Text>())
-                .Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => PathOf(t.transform) + ": " + t.text).ToList();
+            var shown = Engine.AllObjects().Where(g => g.activeInHierarchy).ToList();
+            return shown.SelectMany(g => g.GetComponents<Text>()).Where(t => t.enabled).Select(t => (t.transform, t.text))
+                .Concat(shown.SelectMany(g => g.GetComponents<TextMesh>()).Select(t => (t.transform, t.text)))
+                .Concat(shown.SelectMany(g => g.GetComponents<GUIText>()).Where(t => t.enabled).Select(t => (t.transform, t.text)))
+                .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => PathOf(t.transform) + ": " + t.text).ToList();
         }
 
         public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }

@@ -8,7 +8,7 @@ namespace Example
     public static partial class Scenes
     {
         /// <summary>The language buttons, named by the code each stands for (a Language_xx file ships for each).</summary>
-        public static readonly string[] languageCodes = { "_us", "_sr" };
+        public static readonly string[] languageCodes = { "_us", "_sr", "_ar" };
 
         /// <summary>"MainMenu": the menus and the scripts that run them. Menus other than the open one
         /// are saved inactive (they wake when first shown); InAppMenu stays active but closed, since
@@ -136,6 +136,13 @@ namespace Example
                 Show(first, menus, mainMenu, escape, "areyousure");
                 Button other = Host.MakeButton(code, optionController.btnLanguageHolder);
                 Host.Wire(other, optionController, "SetLanguage", other.gameObject);
+                if (code != "_ar") continue;
+                // The Arabic buttons name their language in Arabic, shaped by the plug-in's fixers.
+                GameObject gui = Host.Make("Text", first.transform), mesh = Host.Make("Text", other.transform);
+                gui.AddComponent<GUIText>();
+                gui.AddComponent<FixGUITextCS>().text = "العربية";
+                mesh.AddComponent<TextMesh>();
+                mesh.AddComponent<Fix3dTextCS>().text = "العربية";
             }
 
             menus.CurrentMenu = mainMenu.GetComponent<Menu>();

@@ -1,6 +1,7 @@
 using ArabicSupport;
 using Example;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -8,6 +9,28 @@ namespace Game.Tests
     /// <summary>Job 23: Arabic text.</summary>
     public class ArabicTests : TestGame
     {
+        [Fact]
+        public void Job23_ArabicChosenOnItsButtonShapesTheMenusAndTurnsTheStory()
+        {
+            StartGame();
+            Assert.Equal("\uFE94\uFEF4\uFE91\uFEAE\uFECC\uFEDF\uFE8D", GameObject.Find("Canvas/StartLanguage/_ar/Text").GetComponent<GUIText>().text);
+            Click("Canvas/StartLanguage/_ar");
+            Text subTitle = GameObject.Find("Canvas/MainMenu/SubTitle").GetComponent<Text>();
+            Assert.Equal(("\uFEF2\uFE92\uFEA3 \uFE94\uFEBC\uFED7", "FallBack"), (subTitle.text, subTitle.font.name));
+
+            // Chapter 1 at the player's line "أنا ****. سعيدة بلقائك يا ستيفن."
+            GlobalVariables.SetMyName("Mila");
+            GlobalVariables.storyBook.SetCurrentStoryItem(1);
+            GlobalVariables.storyBook.SetCurrentLine(1);
+            GameObject.Find("Canvas").GetComponent<ScenaControler>().GoToNextScene();
+            for (int i = 0; i < 100 && GameObject.Find("Canvas/Panel/ButtonNext") == null; i++) Engine.Run(0.1f);
+
+            Text box = GameObject.Find("Aplikacija").GetComponent<StoryManager>()._textBox.transform.GetChild(0).GetComponent<Text>();
+            Assert.Equal(TextAnchor.UpperRight, box.alignment);
+            // the closing "." at the left end, the name in reading order, the first word at the right end
+            Assert.StartsWith(".\uFEE6\uFED4\uFEF4\uFE98\uFEB3 \uFE8E\uFEF3 \uFEDA\uFE8B\uFE8E\uFED8\uFEE0\uFE91 \uFE93\uFEAA\uFEF4\uFECC\uFEB3 .Mila \uFE8E\uFEE7\uFE83  ", box.text);
+        }
+
         [Fact]
         public void FixTextComponentsShapeTheirTextOnStart()
         {
