@@ -148,6 +148,25 @@ namespace Example
 
         public static void Back() { Engine.PressKey(KeyCode.Escape); Engine.Frames(1); }
 
+        /// <summary>What the device's Android side sends the game (UnitySendMessage), each message to
+        /// the object that receives it; nothing else can be sent this way.</summary>
+        public static readonly Dictionary<string, string> nativeMessages = new Dictionary<string, string>
+        {
+            { "AdsFailedToLoad", "Starter" }, { "RewardPlayer", "GeneralSettings" }, { "QuitApplication", "GeneralSettings" }
+        };
+
+        /// <summary>Sends a device message as UnitySendMessage does and runs one frame. Returns false,
+        /// sending nothing, for a message the device does not send.</summary>
+        public static bool Native(string method, string argument = "")
+        {
+            if (!nativeMessages.TryGetValue(method, out string name)) return false;
+            GameObject receiver = GameObject.Find(name);
+            if (receiver == null) Debug.LogWarning("SendMessage: object " + name + " not found!");
+            else receiver.SendMessage(method, argument);
+            Engine.Frames(1);
+            return true;
+        }
+
         public static void Pause()
         {
             Engine.ApplicationPause(true);

@@ -15,9 +15,13 @@ namespace Example
     ///   type PATH TEXT types TEXT into the input field at PATH
     ///   wait SECONDS runs the game for that long
     ///   back         presses the back key (Escape)
+    ///   native METHOD [ARG] sends what the device's Android side sends the game: AdsFailedToLoad
+    ///                (to Starter, while the logo plays), RewardPlayer or QuitApplication (to GeneralSettings)
     ///   pause        sends the app to the background and back
     ///   quit         ends
-    /// After each command it prints the texts that changed on screen and the log.
+    /// The first report comes as the logo starts ("Start"), so the device's AdsFailedToLoad can be
+    /// sent before it ends; `wait 3` goes on to the menu. After each command it
+    /// prints the texts that changed on screen and the log.
     /// </summary>
     public static class Program
     {
@@ -29,7 +33,7 @@ namespace Example
             Application.logMessageReceived += (text, stack, type) => log.Add("[" + type + "] " + text + (type == LogType.Exception ? " " + stack : ""));
 
             Host.NewRun(data);
-            Engine.Run(Scenes.logoLength + 0.5f);
+            Engine.Frames(1);
             var shown = new List<string>();
             Report(shown, log);
 
@@ -46,8 +50,12 @@ namespace Example
                     case "wait": Engine.Run(float.Parse(argument, CultureInfo.InvariantCulture)); break;
                     case "back": Host.Back(); Engine.Run(0.5f); break;
                     case "pause": Host.Pause(); break;
+                    case "native":
+                        string[] message = argument.Split(new[] { ' ' }, 2);
+                        if (!Host.Native(message[0], message.Length > 1 ? message[1] : "")) { Console.WriteLine("the device sends: " + string.Join(", ", Host.nativeMessages.Keys)); continue; }
+                        Engine.Run(0.5f); break;
                     case "quit": return;
-                    default: Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, back, pause, quit"); continue;
+                    default: Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, back, pause, native METHOD [ARG], quit"); continue;
                 }
                 Report(shown, log);
                 if (Application.quitRequested) return;

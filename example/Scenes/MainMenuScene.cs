@@ -35,7 +35,7 @@ namespace Example
             mainTexts.removeAds = Host.Label("Text", scena.btnRemoveAds.transform, "Remove Ads");
             scena.btnRestore = Host.MakeButton("ButtonRestore", mainMenu.transform);
             mainTexts.restore = Host.Label("Text", scena.btnRestore.transform, "Restore");
-            Host.MakeButton("ButtonClose", mainMenu.transform, escape, "ExitApplication");
+            Button close = Host.MakeButton("ButtonClose", mainMenu.transform);
             Button play = Host.MakeButton("ButtonPlay", mainMenu.transform);
             Button options = Host.MakeButton("ButtonSettings", mainMenu.transform);
             Host.MakeButton("ButtonMoreGames", mainMenu.transform, aplikacija, "MoreGames");
@@ -130,6 +130,7 @@ namespace Example
             Show(support, menus, feedback, escape, "support");
             Show(closeFeedback, menus, settings, escape, "options");
             Show(no, menus, mainMenu, escape, "areyousure");
+            Show(close, menus, areYouSure, escape, "exit");
             foreach (string code in languageCodes)
             {
                 Button first = Host.MakeButton(code, startLanguage.transform);

@@ -35,7 +35,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray()) DestroyNow(go);
             objects.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); pendingLoads.Clear();
-            frameCount = 0; time = unscaledTime = 0; Time.timeScale = 1f; activeScene = "";
+            frameCount = 0; time = unscaledTime = 0; Time.timeScale = 1f; activeScene = ""; Application.quitRequested = false;
             keysDown.Clear();
             AssetBundle.UnloadAllAssetBundles(true);
             Application.SetDataFolder(dataFolder);

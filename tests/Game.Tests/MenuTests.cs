@@ -226,18 +226,20 @@ namespace Game.Tests
             Engine.Run(0.3f);
             Host.Back();
             Host.Back();
-            Assert.Contains(AndroidJavaObject.calls, c => c.method == "LoadAds" && (string)c.args[0] == "EXIT");
+            Assert.Single(AndroidJavaObject.calls, c => c.method == "LoadAds" && (string)c.args[0] == "EXIT");
+            Assert.NotNull(GameObject.Find("Canvas/AreYouSure"));
+            Engine.Run(0.5f);
+            Click("Canvas/AreYouSure/Yes");
             Assert.Single(AndroidJavaObject.calls, c => c.method == "StartShowAds" && (string)c.args[0] == "EXIT");
 
             var escape = GameObject.Find("Aplikacija").GetComponent<EscapeButton>();
-            var menus = GameObject.Find("Canvas").GetComponent<MenuManager>();
             var steps = new (Action open, string state, string closes)[]
             {
+                (() => { }, "exit", "Canvas/AreYouSure"),
                 (() => Click("Canvas/MainMenu/ButtonPlay"), "chapters", "Canvas/Chapters"),
                 (() => { Click("Canvas/MainMenu/ButtonSettings"); Click(Settings + "ButtonSetName"); }, "name", "Canvas/InsertName"),
                 (() => Click(Settings + "ButtonSupport"), "support", "Canvas/Feedback"),
                 (() => { }, "options", "Canvas/GameSettings"),
-                (() => { menus.ShowMenu(GameObject.Find("Canvas").transform.Find("AreYouSure").GetComponent<Menu>()); escape.StateToEscape = "exit"; Engine.Run(0.5f); }, "exit", "Canvas/AreYouSure"),
             };
             foreach (var step in steps)
             {

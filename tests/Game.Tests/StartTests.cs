@@ -82,7 +82,7 @@ namespace Game.Tests
             StartGame();
             Host.NewRun(data);
             Engine.Run(0.5f);
-            GameObject.Find("Starter").SendMessage("AdsFailedToLoad");
+            Assert.True(Host.Native("AdsFailedToLoad"));
             Assert.Equal("Start", SceneManager.GetActiveScene().name);
             Engine.Run(Scenes.logoLength);
 

@@ -66,20 +66,21 @@ namespace Game.Tests
             Click(Scroll + "/ButtonEmpty(Clone)#1");
             Assert.Equal("REWARD", Args("StartShowAds").Last()[0]);
 
-            GameObject ads = GameObject.Find("GeneralSettings");
-            ads.SendMessage("RewardPlayer", "");
+            Assert.False(Host.Native("ChapterBought")); // only the billing stand-in sends a purchase
+            Assert.True(Host.Native("RewardPlayer"));
             Engine.Run(0.5f);
             Assert.Equal((Status.Unlock, (int)Status.Unlock), (GlobalVariables.storyBook.listChapter[1].state, PlayerPrefs.GetInt("ChapterStatus_1")));
             Assert.False(Item(1).Find("ImgLock").GetComponent<Image>().enabled);
             Assert.Equal(1112332, Args("cancelNotification").Single()[0]);
 
             AndroidJavaObject.calls.Clear();
-            Application.quitRequested = false;
             GameObject.Find("Aplikacija").GetComponent<Aplikacija>().PlayVideo();
             RewardAndInterstitialAds.Instance.LoadAds("CHAPTER");
-            ads.SendMessage("SendNotificationToUser", 3);
-            ads.SendMessage("QuitApplication", "");
+            GameObject.Find("GeneralSettings").SendMessage("SendNotificationToUser", 3);
             Assert.Equal(new[] { "StartShowAds CHAPTER", "LoadAds CHAPTER", "SendNotificationToUser 3" }, AndroidJavaObject.calls.Select(c => c.method + " " + c.args[0]));
+            Click(Scroll + "/ButtonEmpty(Clone)#1");
+            Assert.Equal("Loading", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Host.Native("QuitApplication");
             Assert.True(Application.quitRequested);
         }
 
