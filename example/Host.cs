@@ -126,12 +126,13 @@ namespace Example
             return true;
         }
 
-        /// <summary>Types text into the InputField at a path, as the player's keyboard does.</summary>
+        /// <summary>Taps the InputField at a path, focusing it, and types text into it, as the player does.</summary>
         public static bool Type(string path, string text)
         {
             GameObject go = Find(path);
             InputField field = go == null ? null : go.GetComponent<InputField>();
             if (field == null) { Debug.LogWarning("No input field at " + path); return false; }
+            field.ActivateInputField();
             field.text = text;
             Engine.Frames(1);
             return true;
@@ -147,6 +148,13 @@ namespace Example
         }
 
         public static void Back() { Engine.PressKey(KeyCode.Escape); Engine.Frames(1); }
+
+        /// <summary>Presses keys together for one frame, as "Tab" or "LeftShift+Tab".</summary>
+        public static void Key(string keys)
+        {
+            foreach (string key in keys.Split('+')) Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true));
+            Engine.Frames(1);
+        }
 
         /// <summary>What the device's Android side sends the game (UnitySendMessage), each message to
         /// the object that receives it; nothing else can be sent this way.</summary>
@@ -182,6 +190,20 @@ namespace Example
                 .Concat(shown.SelectMany(g => g.GetComponents<TextMesh>()).Select(t => (t.transform, t.text)))
                 .Concat(shown.SelectMany(g => g.GetComponents<GUIText>()).Where(t => t.enabled).Select(t => (t.transform, t.text)))
                 .Where(t => !string.IsNullOrEmpty(t.text)).Select(t => PathOf(t.transform) + ": " + t.text).ToList();
+        }
+
+        /// <summary>What else is seen and heard, as "path: ...": the sprite each visible Image,
+        /// SpriteRenderer and SpriteMeshInstance shows, the AudioSources playing and the focused input field.</summary>
+        public static List<string> ScreenLooks()
+        {
+            var shown = Engine.AllObjects().Where(g => g.activeInHierarchy).ToList();
+            return shown.SelectMany(g => g.GetComponents<Image>()).Where(i => i.enabled && i.sprite != null).Select(i => (i.transform, i.sprite.name))
+                .Concat(shown.SelectMany(g => g.GetComponents<SpriteRenderer>()).Where(r => r.enabled && r.sprite != null).Select(r => (r.transform, r.sprite.name)))
+                .Concat(shown.SelectMany(g => g.GetComponents<Anima2D.SpriteMeshInstance>()).Where(m => m.enabled && m.spriteMesh != null)
+                    .Select(m => (m.transform, m.spriteMesh.sprite != null ? m.spriteMesh.sprite.name : m.spriteMesh.name)))
+                .Select(p => PathOf(p.Item1) + ": sprite " + p.Item2)
+                .Concat(shown.SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.isPlaying).Select(a => PathOf(a.transform) + ": playing, start " + a.starts))
+                .Concat(shown.SelectMany(g => g.GetComponents<InputField>()).Where(f => f.isFocused).Select(f => PathOf(f.transform) + ": focused")).ToList();
         }
 
         public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }

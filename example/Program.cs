@@ -15,13 +15,14 @@ namespace Example
     ///   type PATH TEXT types TEXT into the input field at PATH
     ///   wait SECONDS runs the game for that long
     ///   back         presses the back key (Escape)
+    ///   key KEYS     presses keys together, e.g. Tab or LeftShift+Tab
     ///   native METHOD [ARG] sends what the device's Android side sends the game: AdsFailedToLoad
     ///                (to Starter, while the logo plays), RewardPlayer or QuitApplication (to GeneralSettings)
     ///   pause        sends the app to the background and back
     ///   quit         ends
     /// The first report comes as the logo starts ("Start"), so the device's AdsFailedToLoad can be
     /// sent before it ends; `wait 3` goes on to the menu. After each command it
-    /// prints the texts that changed on screen and the log.
+    /// prints what changed on screen (texts, sprites, sounds playing, the focused field) and the log.
     /// </summary>
     public static class Program
     {
@@ -49,13 +50,14 @@ namespace Example
                     case "type": string[] typed = argument.Split(new[] { ' ' }, 2); Host.Type(typed[0], typed.Length > 1 ? typed[1] : ""); break;
                     case "wait": Engine.Run(float.Parse(argument, CultureInfo.InvariantCulture)); break;
                     case "back": Host.Back(); Engine.Run(0.5f); break;
+                    case "key": Host.Key(argument); break;
                     case "pause": Host.Pause(); break;
                     case "native":
                         string[] message = argument.Split(new[] { ' ' }, 2);
                         if (!Host.Native(message[0], message.Length > 1 ? message[1] : "")) { Console.WriteLine("the device sends: " + string.Join(", ", Host.nativeMessages.Keys)); continue; }
                         Engine.Run(0.5f); break;
                     case "quit": return;
-                    default: Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, back, pause, native METHOD [ARG], quit"); continue;
+                    default: Console.WriteLine("commands: click PATH, type PATH TEXT, wait SECONDS, back, key KEYS, pause, native METHOD [ARG], quit"); continue;
                 }
                 Report(shown, log);
                 if (Application.quitRequested) return;
@@ -64,7 +66,7 @@ namespace Example
 
         static void Report(List<string> shown, List<string> log)
         {
-            List<string> now = Host.ScreenTexts();
+            List<string> now = Host.ScreenTexts().Concat(Host.ScreenLooks()).ToList();
             Console.WriteLine("-- scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             foreach (string gone in shown.Except(now)) Console.WriteLine("  - " + gone.Replace("\n", " | "));
             foreach (string added in now.Except(shown)) Console.WriteLine("  + " + added.Replace("\n", " | "));

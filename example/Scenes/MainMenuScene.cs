@@ -112,6 +112,16 @@ namespace Example
             feedbackTexts.subjectText = Host.Label("Subject", feedback.transform);
             feedbackTexts.emailText = Host.Label("Email", feedback.transform);
             feedbackTexts.describeText = Host.Label("Describe", feedback.transform);
+            // Its fields, Tab and Shift+Tab moving between them, and the game's version.
+            InputField[] fields = new[] { "SubjectField", "EmailField", "DescribeField" }.Select(f => Host.Make(f, feedback.transform).AddComponent<InputField>()).ToArray();
+            for (int i = 0; i < fields.Length; i++)
+            {
+                fields[i].textComponent = Host.Label("Text", fields[i].transform);
+                var tab = fields[i].gameObject.AddComponent<EasyFeedback.TabNext>();
+                tab.Next = fields[(i + 1) % fields.Length];
+                tab.Previous = fields[(i + fields.Length - 1) % fields.Length];
+            }
+            Host.Label("Version", feedback.transform).gameObject.AddComponent<EasyFeedback.SetVersionText>().VersionNumber = GeneralSettings.gameVersion;
             feedbackTexts.IAcceptTheTermsAndCondText = Host.Label("Accept", feedback.transform);
             feedbackTexts.termsAndCondText = Host.Label("Terms", feedback.transform);
             feedbackTexts.submitText = Host.Label("Text", Host.MakeButton("ButtonSubmit", feedback.transform).transform);
@@ -193,7 +203,7 @@ namespace Example
             Host.Make("Image", item.transform).AddComponent<Image>();
             GameObject chapter = Host.Make("Chapter", item.transform);
             Host.Make("Image", chapter.transform).AddComponent<Image>();
-            Host.Label("Text", chapter.transform);
+            Host.Label("Text", chapter.transform).gameObject.AddComponent<TextScaler>().fontSize = 30;
             Host.Make("ImgLock", item.transform).AddComponent<Image>();
             GameObject slider = Host.Make("Slider", item.transform);
             slider.AddComponent<Slider>();
@@ -220,6 +230,10 @@ namespace Example
             inApp.unlockNowForOnly = Host.Label("UnlockNowForOnly", menu.transform);
             inApp.price = Host.Label("Price", buy.transform);
             inApp.buyNow = Host.Label("Text", buy.transform);
+            SetInAppPricesToButtons prices = buy.gameObject.AddComponent<SetInAppPricesToButtons>();
+            prices.inAppButton1Text = inApp.price;
+            prices.addCoinsPlusButton = Host.Make("AddCoinsPlusButton", menu.transform);
+            prices.settingsSubMenuBackButton = Host.Make("SettingsSubMenuBackButton", menu.transform);
             Host.MakeButton("ButtonClose", menu.transform, menus, "PlayStopSingleAnimaton", animator);
         }
 
@@ -244,9 +258,11 @@ namespace Example
         {
             GameObject panel = Host.Make("Panel", canvas);
             GameObject cover = Host.Make("TransitionCover", panel.transform);
-            cover.AddComponent<AudioSource>();
+            AudioFade fade = cover.AddComponent<AudioFade>();
+            fade.audioSource = cover.AddComponent<AudioSource>();
+            fade.audioVolumeMax = 1f;
             Host.Make("Panel", cover.transform).AddComponent<AudioSource>();
-            Host.OpenClose(cover, 0.3f, "GoToNextScene");
+            Open(cover, 0.3f, "FadeInVolume", "FadeOutVolume", "GoToNextScene");
             cover.AddComponent<AnimationEventController>();
             return cover;
         }

@@ -44,7 +44,14 @@ namespace Example
             scena = canvas.AddComponent<ScenaControler>();
             scena.backgrounds = StoryBackgrounds();
             canvas.AddComponent<AudioSource>();
+            EventSystem();
             return canvas;
+        }
+
+        /// <summary>"EventSystem" of a scene that takes input, its drag threshold set by EventTest.</summary>
+        static void EventSystem()
+        {
+            Host.Make("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>().gameObject.AddComponent<EventTest>();
         }
     }
 }

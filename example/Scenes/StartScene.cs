@@ -28,6 +28,7 @@ namespace Example
             settings.AddComponent<LogCollector>();
             GameObject testLabel = Host.Make("TestLabel", settings.transform, false);
             Host.Label("Text", testLabel.transform);
+            Host.Label("FPS", testLabel.transform).gameObject.AddComponent<HUDFPS>();
 
             GameObject sound = Host.Make("SoundManager");
             foreach (string effect in soundEffects) Host.Make(effect, sound.transform).AddComponent<AudioSource>();

@@ -21,7 +21,7 @@ namespace Example
             ActorManager actors = app.AddComponent<ActorManager>();
             ActionManager actions = app.AddComponent<ActionManager>();
             app.AddComponent<EscapeButton>();
-            app.AddComponent<Aplikacija>();
+            app.AddComponent<Aplikacija>().rateUrlGooglePlay = "https://play.google.com/store/apps/details?id=com.storystudio.game";
 
             GameObject canvas = SceneCanvas(out MenuManager menus, out ScenaControler scena);
 
@@ -47,6 +47,17 @@ namespace Example
             foreach (string moment in new[] { "Moment", "Moment2", "Moment3", "Moment4", "Moment5", "Moment6", "Moment7", "MomentShare", "FoundPhoto", "FoundItem", "Unconscious" })
                 Host.Make(moment, talk);
             Host.Label("Text", Host.Make("Frame", Host.Make("MomentWithText", talk).transform).transform);
+            // The share moment: its picture cropped and handed to the device's share, or a text share.
+            Transform share = talk.Find("MomentShare");
+            Image pic = Host.Make("Pic", share).AddComponent<Image>();
+            pic.sprite = Sprite.Blank("SharePicture");
+            Button shareButton = Host.MakeButton("ButtonShare", share, share.gameObject.AddComponent<ShareManager>(), "SetShareDesign", pic);
+            share.gameObject.AddComponent<Language_PopUpShare>().btnShare = Host.Label("Text", shareButton.transform, "Share");
+            Host.Label("Text", Host.MakeButton("ButtonShareText", share, share.gameObject.AddComponent<Lanredor.NativeShare>(), "Share").transform, "Share text");
+            // A fade over the scene as it opens; its clip hides its holder at the end.
+            GameObject fade = Host.Make("FadeTransition", Host.Make("FadeTransitionHolder", panel).transform);
+            fade.AddComponent<Animator>().AddState("FadeIn", 1f, "DisableFadeTransitionHolder");
+            fade.AddComponent<FadeAnimEvent>();
             foreach (XElement actor in Book().Elements("actor"))
                 Actor(talk, (string)actor.Attribute("name"), (string)actor.Attribute("isAnima2D") == "1");
 
@@ -61,12 +72,17 @@ namespace Example
             Host.MakeButton("ButtonNext", panel, textBox, "Next");
 
             // Choices: the four answer buttons from child 3, each handing itself to ChoseAnswer.
+            // Its open clip has the text box parked in TextHolder; the question's clip then copies it and ends the parking.
             story.choiceser = Host.Make("Choiceser", panel, false);
-            Host.OpenClose(story.choiceser);
+            Open(story.choiceser, 0.3f, "ChoiserAnima:1").gameObject.AddComponent<AnimationEventController>();
             Host.Make("Background", story.choiceser.transform);
             Host.Make("Frame", story.choiceser.transform);
             story.choiceserTextHolder = Host.Make("TextHolder", story.choiceser.transform);
             story.listBtnAnswers = Answers(story.choiceser.transform, story, "ChoseAnswer");
+            Text question = Host.Label("Question", story.choiceser.transform);
+            question.gameObject.AddComponent<Animator>().AddState("Show", 0.5f, "SetText", "ChoiserAnima:0");
+            question.gameObject.AddComponent<AnimationEventController>();
+            question.gameObject.AddComponent<ChoiceserFixer>().textHolder = story.choiceserTextHolder;
 
             // Look menu: header images at child 0, answers (Text, Thumb, Selection) from child 1, confirm;
             // its close clip hides it.
@@ -77,6 +93,12 @@ namespace Example
             foreach (GameObject answer in story.listBtnAnswersHairClothes)
                 foreach (string part in new[] { "Thumb", "Selection" }) Host.Make(part, answer.transform).AddComponent<Image>();
             Host.MakeButton("ButtonConfirm", story.choiceserHairClothes.transform, story, "ConfirmChoseAnswer");
+            // Its scroll bar shows the arrows that can scroll on; an arrow scrolls to its end.
+            var arrows = story.choiceserHairClothes.AddComponent<ChoiceserCustomizationController>();
+            arrows.scrollbar = Host.Make("Scrollbar", story.choiceserHairClothes.transform).AddComponent<Scrollbar>();
+            arrows.scrollbar.onValueChanged.AddPersistentListener(arrows, "ShowHideArrows");
+            arrows.arrowUp = Host.MakeButton("ArrowUp", story.choiceserHairClothes.transform, arrows.scrollbar, "set_value", 1f).gameObject;
+            arrows.arrowDown = Host.MakeButton("ArrowDown", story.choiceserHairClothes.transform, arrows.scrollbar, "set_value", 0f).gameObject;
             // One thumbnail for each style of the player's, named "Thumb_" + the answers' tex.
             story.listAnswerThumbs = new[] { "ClothesCasual", "ClothesElegant", "ClothesSport", "ClothesWitch", "HairStraight", "HairBun", "HairCurls",
                 "HairWitch", "HairPrincess", "HairCatwoman", "MakeUpNoMakeUp", "MakeUpStyle1", "MakeUpWitch", "MakeUpPrincess", "MakeUpCatwoman",
@@ -123,6 +145,13 @@ namespace Example
             Host.Make("PositionTexBox", holder.transform);
             GameObject image = Host.Make("Image", holder.transform);
             image.AddComponent<Image>();
+            if (name == "Narator")
+            {
+                // The box's shadow text, six levels under the actor.
+                Transform level = image.transform;
+                foreach (string part in new[] { "Shadow", "Frame", "Offset" }) level = Host.Make(part, level).transform;
+                Host.Label("TextShadow", level).gameObject.AddComponent<TextBoxShadow>();
+            }
             Host.OpenClose(Host.Make("Cloud", holder.transform));
             if (name == "Narator_Clock")
             {
@@ -197,11 +226,12 @@ namespace Example
             File.WriteAllLines(path, sprites);
         }
 
-        /// <summary>An animator opened and closed by "IsOpen" whose open clip ends with an event.</summary>
-        static Animator Open(GameObject go, float length, string openEvent)
+        /// <summary>An animator opened and closed by "IsOpen" whose open clip ends with an event (and its
+        /// close clip with the close events).</summary>
+        static Animator Open(GameObject go, float length, string openEvent, params string[] closeEvents)
         {
             Animator a = go.AddComponent<Animator>();
-            a.AddState("Closed", 0f).AddState("Open", length, openEvent).AddState("Close", length);
+            a.AddState("Closed", 0f).AddState("Open", length, openEvent).AddState("Close", length, closeEvents);
             return a.AddTransition("Closed", "Open", "IsOpen", true).AddTransition("Close", "Open", "IsOpen", true).AddTransition("Open", "Close", "IsOpen", false);
         }
     }

@@ -26,6 +26,7 @@ namespace Example
 
             Transform canvas = Host.Make("Canvas").transform;
             canvas.gameObject.AddComponent<Canvas>();
+            EventSystem();
             Host.MakeButton("Talk", canvas, tester, "Talk");
             Host.MakeButton("PodCharacter", canvas, tester, "PodCharacter", "");
             Transform characters = Host.Make("Character", canvas).transform;

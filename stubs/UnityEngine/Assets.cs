@@ -105,7 +105,9 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop, mute;
         public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        /// <summary>How many times it started playing (the host reports each start).</summary>
+        public int starts { get; private set; }
+        public void Play() { isPlaying = true; starts++; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
     }

@@ -222,9 +222,13 @@ namespace UnityEngine.UI
         public Graphic placeholder;
         string current = "";
         public string text { get { return current; } set { current = value ?? ""; if (textComponent != null) textComponent.text = current; onValueChanged.Invoke(current); } }
-        public bool isFocused { get { return EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject; } }
-        public void ActivateInputField() { Select(); }
-        public void DeactivateInputField() { }
+        // As Unity's: activating selects the field and it takes input from the frame's LateUpdate on,
+        // until it is deactivated or something else is selected.
+        bool allowInput, activateNextUpdate;
+        public bool isFocused { get { return allowInput && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject; } }
+        public void ActivateInputField() { Select(); activateNextUpdate = true; }
+        public void DeactivateInputField() { allowInput = false; }
+        void LateUpdate() { if (activateNextUpdate) { activateNextUpdate = false; allowInput = true; } }
     }
 
     public class LayoutElement : UIBehaviour { public float preferredWidth = -1, preferredHeight = -1, minWidth = -1, minHeight = -1; }

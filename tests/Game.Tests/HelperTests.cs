@@ -1,3 +1,4 @@
+using System.Linq;
 using Example;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -28,46 +29,31 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(1000f, 40)]
-        [InlineData(3240f, 20)] // twice the 1620 the screen gives
-        public void TextScalerShrinksTextWiderThanTheScreen(float width, int size)
+        [InlineData(1000f, 30)]
+        [InlineData(3240f, 15)] // twice the 1620 the screen gives
+        public void TextScalerShrinksAChapterTitleWiderThanTheScreen(float width, int size)
         {
-            GameObject title = Host.Make("Title", null, false);
-            Text text = title.AddComponent<Text>();
-            ((RectTransform)title.transform).sizeDelta = new Vector2(width, 100);
-            title.AddComponent<TextScaler>().fontSize = 40;
-            title.SetActive(true);
-            Engine.Frames(3);
-            Assert.Equal(size, text.fontSize);
-        }
-
-        [Fact]
-        public void TextBoxShadowCopiesTheActorsTextBox()
-        {
-            GameObject actor = Host.Make("Actor");
-            Transform position = Host.Make("PositionTexBox", Host.Make("HolderTexBox", actor.transform).transform).transform;
-            Text box = Host.Label("Text", Host.Make("TexBox", position).transform, "Hello");
-            box.alignment = TextAnchor.UpperRight;
-            Transform t = actor.transform;
-            for (int i = 0; i < 5; i++) t = Host.Make("Level" + i, t).transform;
-            Text shadow = Host.Label("Shadow", t);
-            shadow.gameObject.AddComponent<TextBoxShadow>();
-            Engine.Frames(1);
-            Assert.Equal(("Hello", TextAnchor.UpperRight), (shadow.text, shadow.alignment));
+            StartGame();
+            var title = (RectTransform)GameObject.Find("Canvas").transform.Find("Chapters/ChapterScroll/Scroll/ButtonEmpty/Chapter/Text");
+            title.sizeDelta = new Vector2(width, 100);
+            Click("Canvas/MainMenu/ButtonPlay");
+            Assert.Equal(size, GameObject.Find("Canvas/Chapters/ChapterScroll/Scroll/ButtonEmpty(Clone)/Chapter/Text").GetComponent<Text>().fontSize);
         }
 
         [Theory]
         [InlineData(0.1f, "10.00 FPS", 0)]
         [InlineData(0.05f, "20.00 FPS", 1)]
         [InlineData(0.02f, "50.00 FPS", 2)]
-        public void HudShowsFramesPerSecondInColour(float frame, string shown, int colour)
+        public void HudShowsFramesPerSecondInColourForATester(float frame, string shown, int colour)
         {
+            StartGame();
+            BecomeTester();
             float step = Engine.step;
             try
             {
                 Engine.step = frame;
-                Text fps = Host.Label("FPS", null).gameObject.AddComponent<HUDFPS>().GetComponent<Text>();
-                Engine.Run(1f);
+                Text fps = GameObject.Find("GeneralSettings/TestLabel/FPS").GetComponent<Text>();
+                Engine.Run(1.5f);
                 Assert.Equal(shown, fps.text);
                 Assert.Equal(new[] { Color.red, Color.yellow, Color.green }[colour], fps.color);
             }
@@ -75,59 +61,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AudioFadeRaisesAndLowersTheVolumeOverASecond()
+        public void TransitionCoverFadesItsSoundInAsItOpensAndOutOverASecond()
         {
-            AudioSource source = Host.Make("Music").AddComponent<AudioSource>();
-            AudioFade fade = source.gameObject.AddComponent<AudioFade>();
-            fade.audioSource = source;
-            fade.audioVolumeMax = 0.8f;
-            fade.FadeInVolume();
-            Engine.Run(0.5f);
-            Assert.InRange(source.volume, 0.35f, 0.45f);
-            Engine.Run(0.6f);
-            Assert.InRange(source.volume, 0.77f, 0.8f);
-            fade.FadeOutVolume();
+            StartGame();
+            GameObject cover = GameObject.Find("Canvas/Panel/TransitionCover");
+            AudioSource source = cover.GetComponent<AudioSource>();
+            Assert.InRange(source.volume, 0.15f, 0.25f);
+            Engine.Run(1f);
+            Assert.Equal(1f, source.volume, 2);
+            cover.GetComponent<AudioFade>().FadeOutVolume();
             Engine.Run(1.1f);
             Assert.InRange(source.volume, 0f, 0.02f);
-        }
-
-        [Fact]
-        public void ChoiceserFixerShowsTheFirstAnswersText()
-        {
-            GameObject holder = Host.Make("Answers");
-            Host.Label("Text", Host.Make("Answer", holder.transform).transform, "Yes");
-            ChoiceserFixer fixer = Host.Label("Shown", null).gameObject.AddComponent<ChoiceserFixer>();
-            fixer.textHolder = holder;
-            fixer.SetText();
-            Assert.Equal("Yes", fixer.GetComponent<Text>().text);
-        }
-
-        [Theory]
-        [InlineData(0.01f, true, false)]
-        [InlineData(0.5f, true, true)]
-        [InlineData(0.99f, false, true)]
-        public void CustomizationArrowsFollowTheScrollBar(float value, bool up, bool down)
-        {
-            var arrows = Host.Make("Choiceser").AddComponent<ChoiceserCustomizationController>();
-            arrows.scrollbar = Host.Make("Scrollbar", arrows.transform).AddComponent<Scrollbar>();
-            arrows.scrollbar.onValueChanged.AddPersistentListener(arrows, "ShowHideArrows");
-            arrows.arrowUp = Host.Make("Up", arrows.transform);
-            arrows.arrowDown = Host.Make("Down", arrows.transform);
-            arrows.scrollbar.value = value;
-            Assert.Equal((up, down), (arrows.arrowUp.activeSelf, arrows.arrowDown.activeSelf));
-        }
-
-        [Fact]
-        public void FadeAnimEventHidesTheHolderWhenTheClipEnds()
-        {
-            GameObject holder = Host.Make("FadeHolder");
-            GameObject fade = Host.Make("Fade", holder.transform);
-            fade.AddComponent<Animator>().AddState("FadeOut", 0.5f, "DisableFadeTransitionHolder");
-            fade.AddComponent<FadeAnimEvent>();
-            Engine.Run(0.4f);
-            Assert.True(holder.activeSelf);
-            Engine.Run(0.2f);
-            Assert.False(holder.activeSelf);
         }
 
         [Fact]
@@ -156,41 +100,27 @@ namespace Game.Tests
             try
             {
                 Screen.dpi = 254f;
-                EventSystem events = Host.Make("EventSystem").AddComponent<EventSystem>();
-                events.gameObject.AddComponent<EventTest>();
-                Engine.Frames(1);
-                Assert.Equal(50, events.pixelDragThreshold); // 0.5 cm at 100 dots a cm
+                StartGame();
+                Assert.Equal(50, EventSystem.current.pixelDragThreshold); // 0.5 cm at 100 dots a cm
             }
             finally { Screen.dpi = dpi; }
         }
 
         [Fact]
-        public void SetVersionTextWritesPrefixVersionAndSuffix()
+        public void FeedbackShowsTheVersionAndTabAndShiftTabMoveBetweenItsFields()
         {
-            Text text = Host.Label("Version", null);
-            var version = text.gameObject.AddComponent<EasyFeedback.SetVersionText>();
-            version.Prefix = "v";
-            version.VersionNumber = "1.2";
-            version.Suffix = " beta";
-            Engine.Frames(1);
-            Assert.Equal("v1.2 beta", text.text);
-        }
-
-        [Fact]
-        public void TabAndShiftTabMoveBetweenFields()
-        {
-            Host.Make("EventSystem").AddComponent<EventSystem>();
-            InputField name = Host.Make("Name").AddComponent<InputField>(), mail = Host.Make("Mail").AddComponent<InputField>();
-            name.gameObject.AddComponent<EasyFeedback.TabNext>().Next = mail;
-            mail.gameObject.AddComponent<EasyFeedback.TabNext>().Previous = name;
-            name.Select();
-            Engine.PressKey(KeyCode.Tab);
-            Engine.Frames(1);
-            Assert.True(mail.isFocused);
-            Engine.PressKey(KeyCode.LeftShift);
-            Engine.PressKey(KeyCode.Tab);
-            Engine.Frames(1);
-            Assert.True(name.isFocused);
+            StartGame();
+            Click("Canvas/MainMenu/ButtonSettings");
+            Click("Canvas/GameSettings/SettingPanel/ButtonSupport");
+            Assert.Equal(GeneralSettings.gameVersion, GameObject.Find("Canvas/Feedback/Version").GetComponent<Text>().text);
+            Host.Type("Canvas/Feedback/SubjectField", "Bug");
+            string Focused() { return Host.ScreenLooks().Single(l => l.EndsWith(": focused")); }
+            Assert.Equal("Canvas/Feedback/SubjectField: focused", Focused());
+            Host.Key("Tab");
+            Assert.Equal("Canvas/Feedback/EmailField: focused", Focused());
+            Host.Key("LeftShift+Tab");
+            Host.Key("LeftShift+Tab");
+            Assert.Equal("Canvas/Feedback/DescribeField: focused", Focused());
         }
 
         [Theory]

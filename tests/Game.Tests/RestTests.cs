@@ -43,10 +43,7 @@ namespace Game.Tests
         public void LookTesterSetsStylesFromBundlesAndFadesEmotionsAndTalk()
         {
             StartGame();
-            Click("Canvas/MainMenu/ButtonSettings");
-            Click("Canvas/GameSettings/SettingPanel/ButtonSetName");
-            Host.Type("Canvas/InsertName/InputField", "LanredorTester6");
-            Click("Canvas/InsertName/ButtonOK");
+            BecomeTester();
             Click("Canvas/TestON/TestScene");
             Assert.Equal("scene_test", SceneManager.GetActiveScene().name);
             var tester = GameObject.Find("Tester").GetComponent<ScriptForTesting>();

@@ -96,12 +96,14 @@ namespace Game.Tests
             Click("Canvas/MainMenu/ButtonPlay");
             Click(Scroll + "/ButtonEmpty(Clone)#5");
             InAppButton button = GameObject.Find("Canvas/InAppMenu/InAppButton").GetComponent<InAppButton>();
+            Assert.Null(GameObject.Find("Canvas/InAppMenu/AddCoinsPlusButton") ?? GameObject.Find("Canvas/InAppMenu/SettingsSubMenuBackButton"));
             Assert.Equal(new[] { "0,99 €", "Vreme čekanja", "ILI", "Otključaj odmah za samo", "Kupi odmah" },
                 new[] { button.price, button.timeToWait, button.or, button.unlockNowForOnly, button.buyNow }.Select(t => t.text));
             Assert.EndsWith(" h", button.time.text);
 
             Click("Canvas/InAppMenu/InAppButton");
             Assert.False(button.gameObject.activeSelf);
+            Assert.True(GameObject.Find("Canvas/InAppMenu/AddCoinsPlusButton") != null && GameObject.Find("Canvas/InAppMenu/SettingsSubMenuBackButton") != null);
             Assert.Equal(new[] { "teenagecrushchapter6" }, Asked());
             Assert.Equal(Status.inApp, GlobalVariables.storyBook.listChapter[5].state);
 
@@ -113,22 +115,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Share_PicIsCroppedWrittenAndHandedToTheNativeShare()
+        public void Share_TheMomentsPicIsCroppedWrittenAndHandedToTheNativeShare()
         {
             StartGame();
+            GameObject.Find("Canvas").GetComponent<ScenaControler>().GoToNextScene();
+            Engine.Run(5f);
+            const string Moment = "Canvas/Panel/Talk/MomentShare/";
             Texture2D texture = Picture(4, 4);
-            Texture2D shot = Shared("Pic", Sprite.Create(texture, new Rect(1, 1, 2, 3), Vector2.zero));
+            GameObject.Find(Moment + "Pic").GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(1, 1, 2, 3), Vector2.zero);
+            Click(Moment + "ButtonShare");
+            Texture2D shot = (Texture2D)typeof(ShareManager).GetField("textureShare", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(GameObject.Find(Moment.TrimEnd('/')).GetComponent<ShareManager>());
 
             Assert.Equal((2, 3), (shot.width, shot.height));
             Assert.Equal(texture.GetPixels(1, 1, 2, 3), shot.GetPixels(0, 0, 2, 3));
             string file = Application.persistentDataPath + "/ShareScreenShoot.png";
             Assert.Equal(shot.EncodeToPNG(), File.ReadAllBytes(file));
-            Assert.Equal(new object[] { file, Aplikacija.Instance.rateUrlGooglePlay }, Args("ShareToAll").Single());
+            Assert.Equal(new object[] { file, "https://play.google.com/store/apps/details?id=" + AndroidNativeFunctions.packageName }, Args("ShareToAll").Single());
 
-            var native = Host.Make("Share").AddComponent<Lanredor.NativeShare>();
-            Engine.Frames(1);
-            native.Share();
-            Engine.Run(1.1f);
+            Click(Moment + "ButtonShareText");
+            Engine.Run(1f);
             Assert.Contains(Args("putExtra"), a => (string)a[1] == "https://play.google.com/store/apps/details?id=" + AndroidNativeFunctions.packageName);
             Assert.Equal("Share", Args("createChooser").Single()[1]);
             Assert.Single(Args("startActivity"));

@@ -57,6 +57,8 @@ namespace Game.Tests
             Engine.Run(0.8f);
             Assert.Equal("Canvas/Panel/Talk/Actor_Narator/HolderTexBox/PositionTexBox/TexBox", BoxPath);
             Assert.Matches("^The first day.*<color=#323232A9>.</color><color=#32323254>.</color>$", Box.text);
+            Assert.Equal(Box.text, Talk("Actor_Narator/HolderTexBox/Image/Shadow/Frame/Offset/TextShadow").GetComponent<Text>().text);
+            Assert.False(GameObject.Find("Canvas/Panel").transform.Find("FadeTransitionHolder").gameObject.activeSelf); // its fade is over
             Assert.True(Story._textBox.pero.activeSelf);
             Assert.False(Shown("ButtonNext"));
 
@@ -104,6 +106,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "Sure, let's go!", "No, thanks.", "Ask the girl behind him.", "Answer3" }, answers.Select(a => Label(a).text));
             Assert.Equal(new Color(199f / 255f, 41f / 255f, 41f / 255f), Label(answers[1]).color);
             Assert.Equal("Color", GlobalVariables.storyBook.GetListAnswer()[1].tex);
+            Engine.Run(0.5f);
+            Assert.Equal("He wants to walk me home. What do I say?", GameObject.Find("Canvas/Panel/Choiceser/Question").GetComponent<Text>().text);
 
             Assert.True(Host.Click("Canvas/Panel/Choiceser/Answer1"));
             Read();
@@ -117,9 +121,19 @@ namespace Game.Tests
         public void PickingClothesPreviewsThemOnThePlayerAndConfirmGoesOn()
         {
             Open(scene: 1, item: 2);
+            GlobalVariables.storyBook.GetCurrentScene().listStoryItems.OfType<Choices>().Single().listAnswers[2].tex = "MakeUpStyle1";
             Read();
             Next();
             Transform menu = GameObject.Find("Canvas/Panel/ChoiceserCustomization").transform;
+            Assert.Equal("Thumb_MakeUpStyle1", menu.Find("Answer2/Thumb").GetComponent<Image>().sprite.name);
+            Scrollbar bar = menu.Find("Scrollbar").GetComponent<Scrollbar>();
+            Func<(bool, bool)> arrows = () => (menu.Find("ArrowUp").gameObject.activeSelf, menu.Find("ArrowDown").gameObject.activeSelf);
+            Assert.True(Host.Click("Canvas/Panel/ChoiceserCustomization/ArrowUp"));
+            Assert.Equal((false, true), arrows());
+            bar.value = 0.5f;
+            Assert.Equal((true, true), arrows());
+            Assert.True(Host.Click("Canvas/Panel/ChoiceserCustomization/ArrowDown"));
+            Assert.Equal((true, false), arrows());
             Assert.Equal(new[] { true, false, false, false },
                 new[] { "ImageClothes", "ImageHair", "ImageMakeUp", "ImageCostume" }.Select(i => menu.Find("HeaderImageHolder/" + i).GetComponent<Image>().enabled));
             Assert.Equal("Thumb_ClothesElegant", menu.Find("Answer1/Thumb").GetComponent<Image>().sprite.name);

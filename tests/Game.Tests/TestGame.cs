@@ -31,6 +31,15 @@ namespace Game.Tests
             Engine.Run(Scenes.logoLength + 0.5f);
         }
 
+        /// <summary>Takes a test player's name in the settings, which shows the test tools.</summary>
+        protected static void BecomeTester()
+        {
+            Click("Canvas/MainMenu/ButtonSettings");
+            Click("Canvas/GameSettings/SettingPanel/ButtonSetName");
+            Host.Type("Canvas/InsertName/InputField", "LanredorTester6");
+            Click("Canvas/InsertName/ButtonOK");
+        }
+
         /// <summary>Clicks the button at the path (it must be there) and lets the game run half a second.</summary>
         protected static void Click(string path)
         {
