@@ -152,7 +152,8 @@ namespace Example
         /// <summary>Presses keys together for one frame, as "Tab" or "LeftShift+Tab".</summary>
         public static void Key(string keys)
         {
-            foreach (string key in keys.Split('+')) Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true));
+            foreach (string key in keys.Split('+'))
+                if (Enum.TryParse(key, true, out KeyCode code)) Engine.PressKey(code); else Debug.LogWarning("No key " + key);
             Engine.Frames(1);
         }
 

@@ -253,7 +253,8 @@ namespace Example
         }
 
         /// <summary>"Canvas/Panel/TransitionCover": the black cover that opens on a new scene and
-        /// closes before the next; its close clip ends with GoToNextScene.</summary>
+        /// closes before the next; its sound fades in as it opens, and its close clip ends with
+        /// FadeOutVolume and GoToNextScene.</summary>
         static GameObject TransitionCover(Transform canvas)
         {
             GameObject panel = Host.Make("Panel", canvas);

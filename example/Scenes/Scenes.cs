@@ -35,7 +35,7 @@ namespace Example
         }
 
         /// <summary>"Canvas" of a scene that ScenaControler runs: Canvas, MenuManager, ScenaControler
-        /// with the Backgrounds asset, and the scene's AudioSource.</summary>
+        /// with the Backgrounds asset, and the scene's AudioSource and EventSystem.</summary>
         static GameObject SceneCanvas(out MenuManager menus, out ScenaControler scena)
         {
             GameObject canvas = Host.Make("Canvas");
