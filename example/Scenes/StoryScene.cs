@@ -99,6 +99,8 @@ namespace Example
             arrows.scrollbar.onValueChanged.AddPersistentListener(arrows, "ShowHideArrows");
             arrows.arrowUp = Host.MakeButton("ArrowUp", story.choiceserHairClothes.transform, arrows.scrollbar, "set_value", 1f).gameObject;
             arrows.arrowDown = Host.MakeButton("ArrowDown", story.choiceserHairClothes.transform, arrows.scrollbar, "set_value", 0f).gameObject;
+            arrows.arrowUp.GetComponent<Image>().sprite = Sprite.Blank("ArrowUp");
+            arrows.arrowDown.GetComponent<Image>().sprite = Sprite.Blank("ArrowDown");
             // One thumbnail for each style of the player's, named "Thumb_" + the answers' tex.
             story.listAnswerThumbs = new[] { "ClothesCasual", "ClothesElegant", "ClothesSport", "ClothesWitch", "HairStraight", "HairBun", "HairCurls",
                 "HairWitch", "HairPrincess", "HairCatwoman", "MakeUpNoMakeUp", "MakeUpStyle1", "MakeUpWitch", "MakeUpPrincess", "MakeUpCatwoman",
