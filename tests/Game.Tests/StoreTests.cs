@@ -124,8 +124,7 @@ namespace Game.Tests
             Texture2D texture = Picture(4, 4);
             GameObject.Find(Moment + "Pic").GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(1, 1, 2, 3), Vector2.zero);
             Click(Moment + "ButtonShare");
-            Texture2D shot = (Texture2D)typeof(ShareManager).GetField("textureShare", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(GameObject.Find(Moment.TrimEnd('/')).GetComponent<ShareManager>());
+            Texture2D shot = SharedTexture(GameObject.Find(Moment.TrimEnd('/')).GetComponent<ShareManager>());
 
             Assert.Equal((2, 3), (shot.width, shot.height));
             Assert.Equal(texture.GetPixels(1, 1, 2, 3), shot.GetPixels(0, 0, 2, 3));
@@ -154,6 +153,11 @@ namespace Game.Tests
             ShareManager share = Host.Make("ShareManager").AddComponent<ShareManager>();
             share.SetShareDesign(image);
             Engine.Frames(5);
+            return SharedTexture(share);
+        }
+
+        static Texture2D SharedTexture(ShareManager share)
+        {
             return (Texture2D)typeof(ShareManager).GetField("textureShare", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(share);
         }
 
