@@ -21,7 +21,8 @@ namespace Example
     ///   pause        sends the app to the background and back
     ///   quit         ends
     /// The first report comes as the logo starts ("Start"), so the device's AdsFailedToLoad can be
-    /// sent before it ends; `wait 3` goes on to the menu. After each command it
+    /// sent before it ends; `wait 3` goes on to the menu (`wait 9` on a later launch,
+    /// where the start-up ad may hold it six seconds). After each command it
     /// prints what changed on screen (texts, sprites, sounds playing, the focused field) and the log.
     /// </summary>
     public static class Program

@@ -63,6 +63,7 @@ public class AssetsController : MonoBehaviour {
 				{
 					backgroundBundleLoadRequest.assetBundle.Unload(true);
 				}
+			backgroundBundleLoadRequest = null;
 		}
 
 		checkingDone = false;
@@ -170,6 +171,7 @@ public class AssetsController : MonoBehaviour {
 
 		if(www.error!=null)
 		{
+			www.Dispose ();
             if (SceneManager.GetActiveScene().name.Equals("Loading"))
             {
                 loadingController = GameObject.FindGameObjectWithTag(loadingControllerString).GetComponent<LoadingController>();
@@ -292,11 +294,11 @@ public class AssetsController : MonoBehaviour {
 	{ 
 		using(AndroidJavaObject stat = new AndroidJavaObject("android.os.StatFs", Application.temporaryCachePath))
 		{
-			// Before API 18 the int values are multiplied as int, so big storage sizes wrap before
-			// being widened to long.
+			// Before API 18 only int values are given; they are widened to long before multiplying,
+			// so big storage sizes do not wrap.
 			if(AndroidNativeFunctions.GetDeviceInfo().SDK < 18)
 			{
-				return Convert.ToInt64(stat.Call<int>("getBlockSize") * stat.Call<int>("getAvailableBlocks"));
+				return Convert.ToInt64(stat.Call<int>("getBlockSize")) * stat.Call<int>("getAvailableBlocks");
 			}
 			else
 			{

@@ -57,7 +57,7 @@ public class GeneralSettings : MonoBehaviour
     public static int rateUsTwoShown;                //Used to determine if the "Do not show again" checkbox was CLICKED
     public static int rateUsThreeShown;              //Used to determine if the "Do not show again" checkbox was CLICKED
 
-    public static string downloadedXmlVersion       = string.Empty;
+    public static string downloadedXmlVersion       = "*";
 
     // logging
     public static bool logingFacebook               = false;
@@ -151,6 +151,7 @@ public class GeneralSettings : MonoBehaviour
         if (www.error == null)
         {
             downloadedXmlVersion = www.text.ToString();
+            www.Dispose();
         }
         else
         {
@@ -184,6 +185,7 @@ public class GeneralSettings : MonoBehaviour
             // Save the file.
             Directory.CreateDirectory(Application.temporaryCachePath + "/" + folderPath);
             File.WriteAllBytes(Application.temporaryCachePath + "/" + folderPath + fileName, www.bytes);
+            www.Dispose();
         }
         else
         {

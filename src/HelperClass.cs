@@ -31,7 +31,7 @@ public static class HelperClass
     public static System.DateTime GetTime()
     {
         long temp;
-        temp = long.Parse(PlayerPrefs.GetString("TimeOfFirstStart"));
+        long.TryParse(PlayerPrefs.GetString("TimeOfFirstStart"), out temp);
         return DateTime.Now;
     }
 
@@ -49,8 +49,10 @@ public static class HelperClass
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            AndroidJavaClass cls = new AndroidJavaClass("android.os.SystemClock");
-            return cls.CallStatic<long>("elapsedRealtime");
+            using (AndroidJavaClass cls = new AndroidJavaClass("android.os.SystemClock"))
+            {
+                return cls.CallStatic<long>("elapsedRealtime");
+            }
         }
 
 
@@ -104,7 +106,7 @@ public static class HelperClass
             {
                 if (arrayOfHiddenObjectsInThisGame[i].GetComponent<Collider2D>().enabled)
                 {
-                    dict.Add(arrayOfHiddenObjectsInThisGame[i].name, arrayOfHiddenObjectsInThisGame[i]);
+                    dict[arrayOfHiddenObjectsInThisGame[i].name] = arrayOfHiddenObjectsInThisGame[i];
                     arrayOfHiddenObjectsInThisGame[i].GetComponent<Collider2D>().enabled = false;
                 }
             }
@@ -140,6 +142,9 @@ public static class HelperClass
     {
         try
         {
+            // An unknown dpi is given as 0; dividing by it would make every device a tablet.
+            if (Screen.dpi == 0)
+                return false;
             float screenWidth = (float)Screen.width / (float)Screen.dpi;
             float screenHeight = (float)Screen.height / (float)Screen.dpi;
             double screenInInches = Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));

@@ -166,7 +166,7 @@ public class LoadingController : MonoBehaviour {
             while (assetController.loadingProgress != 1f)
             {
 
-                loadingFill.fillAmount = loadingFill.fillAmount + (assetController.loadingProgress * (loadingFill.fillAmount / 0.9f));
+                loadingFill.fillAmount = 0.5f + (assetController.loadingProgress * 0.4f);
 
                 if (LanguageManager.chosenLanguage == "_ar")
                 {

@@ -16,7 +16,7 @@ public class ScenaControler : MonoBehaviour
 
     /// <summary>
     /// A cold start in any scene other than MainMenu goes to "Start" first and skips the rest of
-    /// Awake.
+    /// Awake, and Start.
     /// </summary>
     void Awake()
     {
@@ -28,6 +28,7 @@ public class ScenaControler : MonoBehaviour
             {
                 SceneManager.LoadScene("Start");
                 GlobalVariables.isFirstSceneLoaded = true;
+                enabled = false;
                 return;
             }
         }
@@ -286,7 +287,11 @@ public class ScenaControler : MonoBehaviour
 
     public bool CheckStreamingAssets(string bundleName)
     {
-        // File.Exists gets a jar URL here, not a file-system path.
-        return System.IO.File.Exists("jar:file://" + Application.dataPath + "!/assets/Android/Backgrounds/" + bundleName + ".unity3d");
+        // File.Exists cannot read a jar URL, so the bundle is opened from the app and let go.
+        AssetBundle bundle = AssetBundle.LoadFromFile("jar:file://" + Application.dataPath + "!/assets/Android/Backgrounds/" + bundleName + ".unity3d");
+        bool exists = bundle != null;
+        if (exists)
+            bundle.Unload(false);
+        return exists;
     }
 }

@@ -26,8 +26,6 @@ public class Starter : MonoBehaviour
     {
         animationFinished = true;
 
-		ShowMainMenu();
-
         // On the first launch, or when ads already failed, the app is told "false". Otherwise it
         // is told "true" and the menu is forced to activate after 6 seconds at most.
         if (GeneralSettings.numberOfAppStarts == 1 || adsFailedToLoad)

@@ -163,7 +163,7 @@ namespace Game.Tests
             Open(0, "scene_01");
             Engine.Run(1f);
 
-            Assert.Equal(serverUp ? ('a', 'b', "7") : ('*', '*', ""), (GeneralSettings.scenesVersionFromNet, GeneralSettings.jsonVersionFromNet, GeneralSettings.downloadedXmlVersion));
+            Assert.Equal(serverUp ? ('a', 'b', "7") : ('*', '*', "*"), (GeneralSettings.scenesVersionFromNet, GeneralSettings.jsonVersionFromNet, GeneralSettings.downloadedXmlVersion));
             Assert.Equal(serverUp, File.Exists(Path.Combine(Application.temporaryCachePath, "1/_us/scene_01_us.xml")));
             // No server: the shipped XML.
             Assert.Equal(serverUp, GlobalVariables.storyBook.GetCurrentLine().textLine == "From the server");

@@ -50,7 +50,10 @@ namespace Game.Tests
             Host.NewRun(data);
             Engine.Run(Scenes.logoLength + 0.5f);
 
+            // The start-up ad may show: the menu waits up to six seconds.
             Assert.Equal(new[] { "true" }, AdsOnStart());
+            Assert.Equal("Start", SceneManager.GetActiveScene().name);
+            Engine.Run(6f);
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
             Assert.True(IsOpen("MainMenu"));
             Assert.False(GameObject.Find("Canvas/StartLanguage") != null && IsOpen("StartLanguage"));

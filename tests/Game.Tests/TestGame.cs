@@ -24,11 +24,13 @@ namespace Game.Tests
             Engine.Start(data);
         }
 
-        /// <summary>Starts the game as Unity does ("Start" loaded) and runs past the logo to MainMenu.</summary>
+        /// <summary>Starts the game as Unity does ("Start" loaded) and runs past the logo (and a later
+        /// launch's six seconds for the start-up ad) to MainMenu.</summary>
         protected void StartGame()
         {
             Host.NewRun(data);
             Engine.Run(Scenes.logoLength + 0.5f);
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Start") Engine.Run(6f);
         }
 
         /// <summary>Takes a test player's name in the settings, which shows the test tools.</summary>
