@@ -115,10 +115,10 @@ public class EscapeButton : MonoBehaviour {
 
     public void CallClickDelay(){
 			
-        // A new enumerator instance is passed, so this stop does not end an earlier ClickDelay;
-        // overlapping delays can re-enable clicks early.
-        StopCoroutine(ClickDelay());
-        StartCoroutine(ClickDelay());
+        // Started and stopped by name, so a new delay ends the earlier ClickDelay and clicks come
+        // back only when the newest delay is over.
+        StopCoroutine("ClickDelay");
+        StartCoroutine("ClickDelay");
 
     }
 

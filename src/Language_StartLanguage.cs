@@ -16,11 +16,11 @@ public class Language_StartLanguage : LanguageBase
 	public override void OnLanguageChange()
 	{
 	    SetFont();
-	    // Arabic text is wrapped to the rect but FixArabic is not called here, unlike the other
-	    // screens.
+	    // Arabic text is wrapped to the rect first and reshaped after, as on the other screens.
 	    if (LanguageManager.chosenLanguage == "_ar")
 	    {
 	      chooseLanguage.text = GlobalVariables.SplitRowsManuely(LanguageManager.chooseLanguage, chooseLanguage.gameObject.GetComponent<RectTransform>().rect.size, chooseLanguage);
+	      chooseLanguage.text = GlobalVariables.FixArabic(chooseLanguage.text);
 		}
 		else 
 		{

@@ -107,16 +107,13 @@ public class LogCollector : MonoBehaviour
                 }
             }
 
-            log = InsertSessionEnded(log);
-            stringBuilder.Append(log);
+            stringBuilder.Append(InsertSessionEnded(log));
 
             return stringBuilder.ToString();
         }
         else
         {
-            log = InsertSessionEnded(log);
-
-            return log.ToString();
+            return InsertSessionEnded(log).ToString();
 
         }
     }
@@ -125,24 +122,22 @@ public class LogCollector : MonoBehaviour
     {
         time = DateTime.Now.ToString(DATETIMEFORMAT);
         // The marker goes in before the last character, the trailing newline, so it ends up inside
-        // the session's final line. Each call adds one more marker.
-        stringBuilder.Insert(log.Length - 1, SEPPARATOR + SESSIONENDEDON + time + SEPPARATOR);
-
-        return stringBuilder;
+        // the session's final line. It goes into a copy, so the session's log keeps no marker.
+        return new StringBuilder(stringBuilder.ToString()).Insert(stringBuilder.Length - 1, SEPPARATOR + SESSIONENDEDON + time + SEPPARATOR);
     }
 
     /// <summary>
-    /// Pauses caused by an interstitial or a rewarded video write no file. The first pause after
-    /// start also writes none.
+    /// Only a pause writes a file, not the resume. Pauses caused by an interstitial or a rewarded
+    /// video write no file. The first pause after start also writes none.
     /// </summary>
     private void OnApplicationPause(bool pauseStatus)
     {
         if (GeneralSettings.interstitialShown == false && GeneralSettings.isRewardVideoClicked == false)
         {
-            if (!doNotCreateLogFirstTime)
+            if (pauseStatus && !doNotCreateLogFirstTime)
             {
                 string[] logsPaths = Directory.GetFiles(applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
-                Array.Sort(logsPaths);
+                Array.Sort(logsPaths, (a, b) => a.Length != b.Length ? a.Length - b.Length : string.CompareOrdinal(a, b));
                 int logNumber = GetLogNumber(logsPaths);
                 WriteLogText(logNumber, logsPaths);
             }
@@ -161,7 +156,7 @@ public class LogCollector : MonoBehaviour
 
         if (lenght > 0)
         {
-            // Takes the number from the last path in name order, for example "Log 07.txt" gives
+            // Takes the number from the last path in number order, for example "Log 07.txt" gives
             // 7; a file name without a space and a number throws here.
             string fileName = Path.GetFileName(logsPaths[lenght - 1]);
             string[] splittedFileName = fileName.Split(' ');
@@ -187,18 +182,18 @@ public class LogCollector : MonoBehaviour
             zero = String.Empty;
         }
 
-        log = InsertSessionEnded(log);
+        string text = InsertSessionEnded(log).ToString();
 
-        // Keeps at most five files: with five or more present, the first path in name order is deleted
+        // Keeps at most five files: with five or more present, the first path in number order is deleted
         // before the new file is written.
         if (lenght < 5)
         {
-            File.WriteAllText(applicationDataPath + FOLDERNAME + LOGNAME + zero + (logNumber + 1).ToString() + TEXTEXTENSION, log.ToString());
+            File.WriteAllText(applicationDataPath + FOLDERNAME + LOGNAME + zero + (logNumber + 1).ToString() + TEXTEXTENSION, text);
         }
         else
         {
             File.Delete(logsPaths[0]);
-            File.WriteAllText(applicationDataPath + FOLDERNAME + LOGNAME + zero + (logNumber + 1).ToString() + TEXTEXTENSION, log.ToString());
+            File.WriteAllText(applicationDataPath + FOLDERNAME + LOGNAME + zero + (logNumber + 1).ToString() + TEXTEXTENSION, text);
         }
     }
 }

@@ -154,14 +154,14 @@ public class NotificationLogic : MonoBehaviour
 
         if (timeCheckedOnline)
         {
-            PlayerPrefs.SetInt("TimeCheckedOnline", 1);
-            // Both branches store the same values; only the TimeCheckedOnline flag differs.
+            PlayerPrefs.SetInt("TimeCheckedOnline_" + chapterName, 1);
+            // Both branches store the same values; only the chapter's TimeCheckedOnline flag differs.
             PlayerPrefs.SetString(key, GetOnlineTimeNow().ToString());
             PlayerPrefs.SetString("Tick_" + key, GetTickTimeNow().ToString());
         }
         else
         {
-            PlayerPrefs.SetInt("TimeCheckedOnline", 0);
+            PlayerPrefs.SetInt("TimeCheckedOnline_" + chapterName, 0);
             PlayerPrefs.SetString(key, GetOnlineTimeNow().ToString());
             PlayerPrefs.SetString("Tick_" + key, GetTickTimeNow().ToString());
         }
@@ -180,7 +180,7 @@ public class NotificationLogic : MonoBehaviour
         {
             // The saved online time is used only when it was stored online and this session also
             // reached the clock.
-            if (PlayerPrefs.GetInt("TimeCheckedOnline") == 1 && timeCheckedOnline)
+            if (PlayerPrefs.GetInt("TimeCheckedOnline_" + chapterName) == 1 && timeCheckedOnline)
             {
                 return long.Parse(PlayerPrefs.GetString(key));
             }
@@ -222,7 +222,7 @@ public class NotificationLogic : MonoBehaviour
     public int CheckChapterTime(string chapterName)
     {
         float duration = GetChapterDuration(chapterName);
-        if (PlayerPrefs.GetInt("TimeCheckedOnline") == 1 && timeCheckedOnline)
+        if (PlayerPrefs.GetInt("TimeCheckedOnline_" + chapterName) == 1 && timeCheckedOnline)
         {
             // Seconds left are start minus now plus duration. For example, a start 600 s ago with
             // 3 h gives 10200; a negative result means the wait is over.
@@ -268,11 +268,12 @@ public class NotificationLogic : MonoBehaviour
     {
         WWW www = new WWW(timeUrl);
         yield return www;
+        startTimeTick = PhoneTick();
 
         if (www.error == null)
         {
             // Expects text such as "Mon, 1/15/2018, 13:05:09"; an unexpected page throws out of
-            // the coroutine, and timeCheckedOnline stays false.
+            // the coroutine, and timeCheckedOnline stays false (startTimeTick is already read).
             string temp = www.text.Split(new string[] { pageStartSpliter }, System.StringSplitOptions.None)[1].Split(new string[] { pageEndSpliter }, System.StringSplitOptions.None)[0];
 
             dayName = temp.Split(comaSpliter)[0];
@@ -288,14 +289,12 @@ public class NotificationLogic : MonoBehaviour
             // Online time is counted in seconds since 2018-01-01, which is a different base from
             // the tick time, so the two must not be mixed.
             startTimeOnline = (long)((dateNow) - (dateStart)).TotalSeconds;
-            startTimeTick = PhoneTick();
 
             timeCheckedOnline = true;
         }
         else
         {
             startTimeOnline = -1;
-            startTimeTick = PhoneTick();
             timeCheckedOnline = false;
         }
     }

@@ -37,7 +37,7 @@ public class NativeShare : MonoBehaviour {
 				intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), ShareMessage);    
 				intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 									
-				intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), url);    
+				intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), ShareMessage + " " + url);    
 				intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 
 				AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "Share");

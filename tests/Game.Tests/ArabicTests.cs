@@ -14,7 +14,9 @@ namespace Game.Tests
         {
             StartGame();
             Assert.Equal("\uFE94\uFEF4\uFE91\uFEAE\uFECC\uFEDF\uFE8D", GameObject.Find("Canvas/StartLanguage/_ar/Text").GetComponent<GUIText>().text);
+            Text choose = GameObject.Find("Canvas/StartLanguage/ChooseLanguage").GetComponent<Text>();
             Click("Canvas/StartLanguage/_ar");
+            Assert.Equal(":\uFE94\uFEBC\uFED8\uFEDF\uFE8D \uFE94\uFED0\uFEDF \uFEF1\uFEAD\uFE8E\uFE98\uFEA7\uFE8D", choose.text); // the start screen's label too
             Text subTitle = GameObject.Find("Canvas/MainMenu/SubTitle").GetComponent<Text>();
             Assert.Equal(("\uFEF2\uFE92\uFEA3 \uFE94\uFEBC\uFED7", "FallBack"), (subTitle.text, subTitle.font.name));
 

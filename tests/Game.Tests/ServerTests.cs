@@ -180,8 +180,32 @@ namespace Game.Tests
 
             Object.FindObjectOfType<NotificationLogic>().SetChapterTime("2");
 
-            Assert.Equal(online, PlayerPrefs.GetInt("TimeCheckedOnline"));
+            Assert.Equal(online, PlayerPrefs.GetInt("TimeCheckedOnline_2"));
             Assert.Equal(start + (long)Time.realtimeSinceStartup, long.Parse(PlayerPrefs.GetString("Notify_Time_Chapter_2")));
+        }
+
+        [Theory]
+        [InlineData("Mon, 1/15/2018, 13:05:09")]
+        [InlineData("Monday, 15 January 2018, 13:05:09")] // a page of another form
+        public void EachChaptersWaitKeepsTheClockItStartedOn(string clock)
+        {
+            using var server = new TestServer();
+            server.Answer(Clock, "<div><span id=t1>" + clock + "</span></div>");
+            // Chapter 2's wait started offline 5000 s after the phone's start; it is now 10000 s.
+            PlayerPrefs.SetString("Notify_Time_Chapter_2", "-1");
+            PlayerPrefs.SetString("Tick_Notify_Time_Chapter_2", "5000");
+            PlayerPrefs.Save();
+            Application.platform = RuntimePlatform.Android;
+            AndroidJavaObject.results["elapsedRealtime"] = 10000000L;
+            try
+            {
+                StartGame();
+                var n = Object.FindObjectOfType<NotificationLogic>();
+                n.SetChapterTime("3");
+                Assert.Equal(5800 - (long)Time.realtimeSinceStartup, n.CheckChapterTime("2"));
+                Assert.Equal(10800, n.CheckChapterTime("4"));
+            }
+            finally { Application.platform = RuntimePlatform.LinuxPlayer; }
         }
     }
 }

@@ -132,9 +132,10 @@ namespace Game.Tests
             Assert.Equal(shot.EncodeToPNG(), File.ReadAllBytes(file));
             Assert.Equal(new object[] { file, "https://play.google.com/store/apps/details?id=" + AndroidNativeFunctions.packageName }, Args("ShareToAll").Single());
 
+            GameObject.Find(Moment.TrimEnd('/')).GetComponent<Lanredor.NativeShare>().ShareMessage = "Read my story!";
             Click(Moment + "ButtonShareText");
             Engine.Run(1f);
-            Assert.Contains(Args("putExtra"), a => (string)a[1] == "https://play.google.com/store/apps/details?id=" + AndroidNativeFunctions.packageName);
+            Assert.Equal(new object[] { "android.content.Intent.EXTRA_TEXT", "Read my story! https://play.google.com/store/apps/details?id=" + AndroidNativeFunctions.packageName }, Args("putExtra").Last());
             Assert.Equal("Share", Args("createChooser").Single()[1]);
             Assert.Single(Args("startActivity"));
         }
