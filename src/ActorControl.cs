@@ -87,7 +87,7 @@ public class ActorControl:MonoBehaviour{
 
 	private bool isTalkDelayed = true;
 
-	private Coroutine changeSingleWeightSmoothON,changeSingleWeightSmoothOFF;
+	private Coroutine changeSingleWeightSmoothON,changeSingleWeightSmoothOFF,changeEmotionWeightSmooth;
 
 	private string singleLayer = "none";
 	private float singleLayerSpeed = 1f;
@@ -110,13 +110,19 @@ public class ActorControl:MonoBehaviour{
 	}
 
 	public void ChangeEmotion(GlobalEnum.ActorEmotion tempEmo){
+		// A fade still running is cut to its end weights, so only one fade writes the layers.
+		if (changeEmotionWeightSmooth != null) {
+			StopCoroutine (changeEmotionWeightSmooth);
+			SetEmoLayer (currentEmotion.ToString (), 0f);
+			SetEmoLayer (nextEmotion.ToString (), 1f);
+		}
 		// The old target becomes the blend source, so each call fades from the previous request to
 		// this one.
 		currentEmotion = nextEmotion;
 		nextEmotion = tempEmo;
 		// Repeating the same emotion starts no blend, so its layer weight is left as it is.
 		if (currentEmotion != nextEmotion) {
-			StartCoroutine (ChangeEmotionWeightSmooth ());
+			changeEmotionWeightSmooth = StartCoroutine (ChangeEmotionWeightSmooth ());
 		}
 	}
 
@@ -158,7 +164,9 @@ public class ActorControl:MonoBehaviour{
 
 	private void SetEmoLayer(string layerName,float w){
 		int layerID = animator.GetLayerIndex (layerName);
-		animator.SetLayerWeight (layerID, w);
+		// Neutral has no layer, so it gets no weight.
+		if (layerID != -1)
+			animator.SetLayerWeight (layerID, w);
 	}
 
 	private float GetEmoLayer(string layerName){

@@ -177,7 +177,8 @@ public class ActorManager : MonoBehaviour {
 
             }
            yield return new WaitForSeconds(1f);
-           dicActors[key].SetActive(false);
+           // An actor shown again within that second stays on.
+           if (key != currentActor) dicActors[key].SetActive(false);
         }
     }
 
@@ -190,7 +191,7 @@ public class ActorManager : MonoBehaviour {
             if (dicActors.ContainsKey(_line.actor)) {
                 BackgroundSet(_line.actor);
                 ShowActor(_line.actor);
-                if (!_line.actor.Contains("Narator") || !_line.actor.Contains("Cloud")) {
+                if (!_line.actor.Contains("Narator") && !_line.actor.Contains("Cloud")) {
                     if (GlobalVariables.storyBook.dicActorsData[_line.actor].isAnima2D) {
                         ActorControl _actorControl = dicActors[_line.actor].transform.Find(
                             "AnimaHolder/" + _line.actor).GetComponent<ActorControl>();
@@ -464,8 +465,8 @@ public class ActorManager : MonoBehaviour {
         this.animMode = animMode;
         if (animMode == "Move") {
             KissAnimation();
-            actor = "none";
-            animMode = "none";
+            this.actor = "none";
+            this.animMode = "none";
         }
     }
 

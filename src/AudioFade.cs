@@ -41,6 +41,7 @@ public class AudioFade : MonoBehaviour {
             currentVolume -= Time.deltaTime * audioVolumeMax;
             yield return null;
         }
+        audioSource.volume = 0f;
         yield return null;
     }
 }

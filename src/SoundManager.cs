@@ -651,8 +651,8 @@ public class SoundManager : MonoBehaviour
     }
     public static void StopOnObject(GameObject childSource)
     {
-        // The same two conditions guard stopping, so this has an effect only while sound is on.
-        if (childSource.GetComponent<AudioSource>() != null && soundOn == true)
+        // Stopping works with sound on or off, so an effect started before muting can still stop.
+        if (childSource.GetComponent<AudioSource>() != null)
     		childSource.GetComponent<AudioSource>().Stop();
     }
 }

@@ -371,7 +371,7 @@ public class StoryManager : MonoBehaviour {
                 else
                 {
                     listBtnAnswersHairClothes[i].transform.Find("Selection").gameObject.SetActive(false);
-                    listBtnAnswersHairClothes[i].transform.Find("Selection").GetComponent<Image>().sprite = null;
+                    listBtnAnswersHairClothes[i].transform.Find("Thumb").GetComponent<Image>().sprite = null;
                 }
             }
             else

@@ -97,6 +97,9 @@ public class TextBox : MonoBehaviour
         {
             if (typing)
             {
+                // Clears a skip left over from the previous line.
+                showWholeTextOnClick = false;
+
                 string[] arabicLines = line.Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.None);     //separate line by newline  
                 string oldStr = string.Empty;
 
@@ -238,6 +241,7 @@ public class TextBox : MonoBehaviour
 
     public void Next()                                                                          //we tap Next Button
     {
+        CancelInvoke("InvokeNext");                                                             //auto mode's Next is pressed already
         textLine.text = string.Empty;
         SoundManager.StopAllEffect();                                                           //stopping cabin sound if pressing fast next button.
         btnNext.gameObject.SetActive(false);                                                    //hide button End and Next, please skip    

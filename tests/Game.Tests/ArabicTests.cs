@@ -29,6 +29,16 @@ namespace Game.Tests
             Assert.Equal(TextAnchor.UpperRight, box.alignment);
             // the closing "." at the left end, the name in reading order, the first word at the right end
             Assert.StartsWith(".\uFEE6\uFED4\uFEF4\uFE98\uFEB3 \uFE8E\uFEF3 \uFEDA\uFE8B\uFE8E\uFED8\uFEE0\uFE91 \uFE93\uFEAA\uFEF4\uFECC\uFEB3 .Mila \uFE8E\uFEE7\uFE83  ", box.text);
+
+            // A tester's skip of the question ends with it: the answer's response is typed again.
+            GlobalVariables.skipTextEnabled = true;
+            Click("Canvas/Panel/ButtonNext");
+            Host.Click("Canvas/Panel/ButtonEOL");
+            Click("Canvas/Panel/ButtonNext");
+            Engine.Run(1f);
+            Click("Canvas/Panel/Choiceser/Answer1");
+            Engine.Run(0.4f);
+            Assert.NotNull(GameObject.Find("Canvas/Panel/ButtonEOL"));
         }
 
         [Fact]

@@ -275,6 +275,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpeakerShownAgainSoonKeepsHerEmotionAndStaysOn()
+        {
+            Open(item: 1);
+            List<Line> lines = ((StoryLine)GlobalVariables.storyBook.GetCurrentScene().listStoryItems[1]).listLines;
+            foreach (string text in new[] { "Still.", "Again." })
+                lines.Insert(1, new Line { actor = "Steven", emotion = GlobalEnum.ActorEmotion.Sadness, textLine = text });
+            lines.Add(new Line { actor = "Steven", textLine = "Bye." });
+            Animator steven = Talk("Actor_Steven/AnimaHolder/Steven").GetComponent<Animator>();
+            Func<string, float> weight = layer => steven.GetLayerWeight(steven.GetLayerIndex(layer));
+            foreach (string said in new[] { "Hey", "Again.", "Still.", "I'm" })
+            {
+                Typing();
+                Host.Click("Canvas/Panel/ButtonEOL"); // the whole line at once
+                Assert.StartsWith(said, Box.text);
+                if (said == "Still.")
+                {
+                    Engine.Run(1f);
+                    Assert.Equal((1f, 0f), (weight("Sadness"), weight("Joy")));
+                }
+                Next();
+            }
+            Engine.Run(1.5f);
+            Assert.StartsWith("Bye.", Box.text);
+            Assert.True(steven.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void NextPressedInAutoModeTakesThePlaceOfTheAutomaticOne()
+        {
+            Open(item: 1);
+            GlobalVariables.autoStory = true;
+            Read();
+            Next();
+            Engine.Run(1.1f);
+            Assert.StartsWith("I'm", Box.text);
+            GlobalVariables.autoStory = false;
+        }
+
+        [Fact]
         public void LooksAreSavedOrOnlyShownAndHalloweenSwapsStyles()
         {
             Open();
