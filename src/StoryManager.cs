@@ -262,10 +262,6 @@ public class StoryManager : MonoBehaviour {
                             txtColor = new Color(1f, 230f / 255f, 34f / 255f);
                             break;
                     }
-                    // Cuts tex at its first underscore. This writes back into the answer, so
-                    // "Color_Red" has its underscore at index 5 and becomes "Color". A later
-                    // showing no longer finds "Color_".
-                    listAnswer[i].tex = listAnswer[i].tex.Substring(0, indexOfColor);
                 }
                 listBtnAnswers[i].transform.Find("Text").GetComponent<Text>().color = txtColor;
             }

@@ -105,7 +105,6 @@ namespace Game.Tests
             Assert.Equal(new[] { true, true, true, false }, answers.Select(a => a.activeSelf));
             Assert.Equal(new[] { "Sure, let's go!", "No, thanks.", "Ask the girl behind him.", "Answer3" }, answers.Select(a => Label(a).text));
             Assert.Equal(new Color(199f / 255f, 41f / 255f, 41f / 255f), Label(answers[1]).color);
-            Assert.Equal("Color", GlobalVariables.storyBook.GetListAnswer()[1].tex);
             Engine.Run(0.5f);
             Assert.Equal("He wants to walk me home. What do I say?", GameObject.Find("Canvas/Panel/Choiceser/Question").GetComponent<Text>().text);
 
@@ -437,11 +436,10 @@ namespace Game.Tests
 
             Text[] texts = Story.listBtnAnswers.Select(Label).ToArray();
             Assert.Equal(new[] { "Red", "Blue", "Black", "Pink" }, texts.Select(t => t.text));
-            Assert.Equal(new[] { new Color(199f / 255f, 41f / 255f, 41f / 255f), new Color(56f / 255f, 146f / 255f, 190f / 255f), Color.black, new Color(233f / 255f, 154f / 255f, 214f / 255f) },
-                texts.Select(t => t.color));
-            Assert.Equal(new[] { "Color", "Color", "Color", "Color", "Color_Yellow" }, GlobalVariables.storyBook.GetListAnswer().Select(a => a.tex));
-            Story.ShowChoiceser();
-            Assert.All(texts, t => Assert.Equal(Color.white, t.color));
+            Color[] colours = { new Color(199f / 255f, 41f / 255f, 41f / 255f), new Color(56f / 255f, 146f / 255f, 190f / 255f), Color.black, new Color(233f / 255f, 154f / 255f, 214f / 255f) };
+            Assert.Equal(colours, texts.Select(t => t.color));
+            Story.ShowChoiceser(); // shown again, the answers keep their colours
+            Assert.Equal(colours, texts.Select(t => t.color));
         }
 
         [Theory]
