@@ -296,7 +296,7 @@ public class ActorControl:MonoBehaviour{
 		// Loads, for example, "Characters/HairBun" into bundle 11. Sprites are then read back from
 		// that bundle id.
 		AssetController.LoadBundle (GetTypeBundleId (type), "Characters/" + type + style);
-		return AssetController.GetAllTypes<Sprite> (GetTypeBundleId (type));
+		return AssetController.GetAllAssets<Sprite> (GetTypeBundleId (type));
 	}
 
 	void RemovePreviousSetUp(string type,string style){

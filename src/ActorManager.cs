@@ -12,7 +12,7 @@ public class ActorManager : MonoBehaviour {
     public static readonly int anim_goCenter = Animator.StringToHash("goCenter");
     public static readonly int anim_goLeftCenter = Animator.StringToHash("goLeftCenter");
     public static readonly int anim_goRightCenter = Animator.StringToHash("goRightCenter");
-    private Animator anim_backgound;
+    private Animator anim_background;
     public static readonly int anim_moveForMenu = Animator.StringToHash("moveForMenu");
     public static readonly int anim_notification = Animator.StringToHash("notification");
     public static readonly int anim_open = Animator.StringToHash("open");
@@ -34,7 +34,7 @@ public class ActorManager : MonoBehaviour {
     /// </summary>
     private void Awake() {
         _menuManager = GameObject.Find("Canvas").GetComponent<MenuManager>();
-        anim_backgound = GameObject.Find("Canvas/BGPanel").GetComponent<Animator>();
+        anim_background = GameObject.Find("Canvas/BGPanel").GetComponent<Animator>();
         _storyManager = GameObject.Find("Aplikacija").GetComponent<StoryManager>();
         anim_darker = GameObject.Find("Canvas/Panel/Talk/Darker").GetComponent<Animator>();
     }
@@ -239,19 +239,19 @@ public class ActorManager : MonoBehaviour {
         // is already there, so a repeated trigger is not queued.
         switch (dicActors[name].gameObject.tag) {
             case "Center":
-                if (!anim_backgound.GetCurrentAnimatorStateInfo(0).IsName("Center")) {
-                    anim_backgound.SetTrigger(anim_goCenter);
+                if (!anim_background.GetCurrentAnimatorStateInfo(0).IsName("Center")) {
+                    anim_background.SetTrigger(anim_goCenter);
                 }
                 break;
             case "Left":
                 // Left is also skipped while the background is moved aside for the menu.
-                if (!anim_backgound.GetCurrentAnimatorStateInfo(0).IsName("Left") && !anim_backgound.GetCurrentAnimatorStateInfo(0).IsName("MoveForMenu")) {
-                    anim_backgound.SetTrigger(anim_goLeftCenter);
+                if (!anim_background.GetCurrentAnimatorStateInfo(0).IsName("Left") && !anim_background.GetCurrentAnimatorStateInfo(0).IsName("MoveForMenu")) {
+                    anim_background.SetTrigger(anim_goLeftCenter);
                 }
                 break;
             case "Right":
-                if (!anim_backgound.GetCurrentAnimatorStateInfo(0).IsName("Right")) {
-                    anim_backgound.SetTrigger(anim_goRightCenter);
+                if (!anim_background.GetCurrentAnimatorStateInfo(0).IsName("Right")) {
+                    anim_background.SetTrigger(anim_goRightCenter);
                 }
                 break;
             default:
@@ -262,12 +262,12 @@ public class ActorManager : MonoBehaviour {
 
     public void MoveActorForMenu() {
         dicActors["Me"].GetComponent<Animator>().SetBool(anim_moveForMenu, true);
-        anim_backgound.SetBool(anim_moveForMenu, true);
+        anim_background.SetBool(anim_moveForMenu, true);
     }
 
     public void BackActorToInitPosition() {
         dicActors["Me"].GetComponent<Animator>().SetBool(anim_moveForMenu, false);
-        anim_backgound.SetBool(anim_moveForMenu, false);
+        anim_background.SetBool(anim_moveForMenu, false);
     }
 
     /// <summary>
@@ -452,8 +452,8 @@ public class ActorManager : MonoBehaviour {
     }
 
     public void FinishAnimationClock() {
-        GameObject _onj = GameObject.Find("Talk").transform.Find("BlackCoverChoiceser").gameObject;
-        _onj.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 2000f);
+        GameObject blackCoverChoiceser = GameObject.Find("Talk").transform.Find("BlackCoverChoiceser").gameObject;
+        blackCoverChoiceser.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, 2000f);
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ public static class AssetController {
         }
     }
 
-    public static T[] GetAllTypes<T>(int id) where T : UnityEngine.Object
+    public static T[] GetAllAssets<T>(int id) where T : UnityEngine.Object
     {
         if (assetBundles[id] != null)
         {

@@ -92,7 +92,7 @@ public class AssetsController : MonoBehaviour {
 		versionNumberToCompare = GeneralSettings.scenesVersionFromNet;
 		stringForComparation = "CurrentScenesVersion";
 
-		url = GeneralSettings.bundleDownloadnURL + bundleName + ".unity3d";
+		url = GeneralSettings.bundleDownloadURL + bundleName + ".unity3d";
 
 		//u temporary folder ide iz nekog razloga
 		if(!Directory.Exists(Application.temporaryCachePath + "/Bundles")){
@@ -109,7 +109,7 @@ public class AssetsController : MonoBehaviour {
 					checkingDone = true;
 				}
 			} else {
-				StartCoroutine (DownloadAssetCrossPromo (loadAfterDownload));
+				StartCoroutine (DownloadAssetBundle (loadAfterDownload));
 			}
 		} else if (versionNumberToCompare == PlayerPrefs.GetString (stringForComparation, "0") [0]) {
 			if (System.IO.File.Exists (UnityEngine.Application.temporaryCachePath + "/Bundles/" + bundleName + ".unity3d")) {
@@ -119,16 +119,16 @@ public class AssetsController : MonoBehaviour {
 					checkingDone = true;
 				}
 			} else {
-				StartCoroutine (DownloadAssetCrossPromo (loadAfterDownload));
+				StartCoroutine (DownloadAssetBundle (loadAfterDownload));
 			}
 		} else {
 			// A new server version clears every cached bundle, not just this one.
 			DeleteAllScenesFromDisk ();
-			StartCoroutine (DownloadAssetCrossPromo (loadAfterDownload));
+			StartCoroutine (DownloadAssetBundle (loadAfterDownload));
 		}
 	}
 
-	public IEnumerator DownloadAssetCrossPromo(bool loadAfterDownload)
+	public IEnumerator DownloadAssetBundle(bool loadAfterDownload)
 	{ 
 		long freeSpace = GetFreeSpace();
 
@@ -210,10 +210,10 @@ public class AssetsController : MonoBehaviour {
 	}
 		
 	public void LoadBundleFromDisk(){
-		StartCoroutine (LoadBundleFromDiskCoroutinue ());
+		StartCoroutine (LoadBundleFromDiskCoroutine ());
 	}
 
-	public IEnumerator LoadBundleFromDiskCoroutinue(){
+	public IEnumerator LoadBundleFromDiskCoroutine(){
 
 		downloadingProgress = 1.0f;
 		yield return null;
@@ -307,8 +307,8 @@ public class AssetsController : MonoBehaviour {
 		}
 	}
 
-	//is there cp bundle already downloaded and thus cashed?
-	public bool CheckIfCrosspromoCashed()
+	//is there cp bundle already downloaded and thus cached?
+	public bool CheckIfCrosspromoCached()
 	{
 		if(System.IO.File.Exists(Application.temporaryCachePath + "/cp.unity3d"))
 		{

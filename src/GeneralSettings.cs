@@ -15,7 +15,7 @@ public class GeneralSettings : MonoBehaviour
 	private static readonly string CP 						= "cp.unity3d";
 	// platform / game
 	public static readonly string versionsDownloadLink      = "http://cdn.storystudio.example/Stories/" + gameName + "/" + Platform + "/Bundles/versions";
-    public static readonly string bundleDownloadnURL        = "http://cdn.storystudio.example/Stories/" + gameName + "/" + Platform + "/Bundles/Backgrounds/";
+    public static readonly string bundleDownloadURL        = "http://cdn.storystudio.example/Stories/" + gameName + "/" + Platform + "/Bundles/Backgrounds/";
     public static readonly string xmlsURL                   = "http://cdn.storystudio.example/LoveStory/" + gameName + "/XML/";
 
 	public static  bool privacy = true;

@@ -59,12 +59,12 @@ public static class GlobalVariables
             // Saved languages "_hol" and "_el" are replaced by "_us" on load.
             if (playerLanguage=="_hol" || playerLanguage=="_el")
             {
-                SetMyLanguge("_us");
+                SetMyLanguage("_us");
             }
         }
         else
         {
-            SetMyLanguge("_us");
+            SetMyLanguage("_us");
         }
         #endregion
 
@@ -234,10 +234,10 @@ public static class GlobalVariables
     public static int GetNextScene()
     {
         int ret = storyBook.GetCurrentNumOfScene();
-        string keySscene = storyBook.GetCurrentScene().nameScene;
-        if (PlayerPrefs.HasKey("NextScene_" + keySscene.ToString()))
+        string keyScene = storyBook.GetCurrentScene().nameScene;
+        if (PlayerPrefs.HasKey("NextScene_" + keyScene.ToString()))
         {
-            string nextScene = PlayerPrefs.GetString("NextScene_" + keySscene.ToString());
+            string nextScene = PlayerPrefs.GetString("NextScene_" + keyScene.ToString());
             int index = 0;
             foreach (StoryScene st in storyBook.GetCurrentChapter().listStoryScene)
             {
@@ -349,7 +349,7 @@ public static class GlobalVariables
 		}
 	}
 	
-	public static void SetMyLanguge(string language)
+	public static void SetMyLanguage(string language)
 	{
 		string languages = "_us_en_sr_ru_fr_de_es_pt_it_tr_pl_el_hols_br_ar_ir_id_sk";
 		// This is a substring test on one joined string, so any code that appears inside it

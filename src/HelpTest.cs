@@ -39,7 +39,7 @@ public class HelpTest : MonoBehaviour
         Debug.Log("--- TakeScreenShot : " + path);
     }
 
-    public static void AddScirptToGuiELements(GameObject root)
+    public static void AddScriptToGuiElements(GameObject root)
     {
         foreach (Transform child in root.transform)
         {
@@ -53,7 +53,7 @@ public class HelpTest : MonoBehaviour
                 go.AddComponent<ScrollBarDisableRotOfModel>();
             }
 
-            AddScirptToGuiELements(go);
+            AddScriptToGuiElements(go);
         }
     }
 
@@ -129,7 +129,7 @@ public class HelpTest : MonoBehaviour
 
         chapBtn.GetComponentInChildren<Text>().text = "Chapter " + (chapNum + 1).ToString();
         UpdateSceneNames();
-        RefereshTestBtnName();
+        RefreshTestBtnName();
     }
 
     public void UpdateSceneNames()
@@ -158,12 +158,12 @@ public class HelpTest : MonoBehaviour
             chapBtn = GameObject.Find("Canvas").transform.Find("TestON/TestChapter").GetComponent<Button>();
             chapBtn.transform.GetChild(0).GetComponent<Text>().text = "Chapter " + (chapNum+1).ToString();
 
-            RefereshTestBtnName();
+            RefreshTestBtnName();
             UpdateSceneNames();
         }
     }
 
-    private void RefereshTestBtnName()
+    private void RefreshTestBtnName()
     {}
 
     public static void CheckTestOnBtn()

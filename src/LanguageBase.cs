@@ -5,14 +5,14 @@ using UnityEngine.UI;
 public abstract class LanguageBase : MonoBehaviour
 {
     // ReSharper disable once InconsistentNaming
-    public List<TextSturuktua> listTextStructura;
+    public List<TextStructura> listTextStructura;
 
 
     public void Inicijalizacija()
     {
         if (listTextStructura == null)
         {
-            listTextStructura =  new List<TextSturuktua>();
+            listTextStructura =  new List<TextStructura>();
         }
     }
 
@@ -27,7 +27,7 @@ public abstract class LanguageBase : MonoBehaviour
             SetList();
         }
 
-        foreach (TextSturuktua ts in listTextStructura)
+        foreach (TextStructura ts in listTextStructura)
         {
             ts.SetFont();
         }
@@ -36,12 +36,12 @@ public abstract class LanguageBase : MonoBehaviour
 
 }
 
-public class TextSturuktua
+public class TextStructura
 {
     public Text textGUI;
     public Font fontStart;
 
-    public TextSturuktua(Text txt)
+    public TextStructura(Text txt)
     {
         textGUI = txt;
         fontStart = textGUI.font;

@@ -138,7 +138,7 @@ public class LanguageManager : MonoBehaviour
     
     public void SetChangeLanguageSceneMenu(string name)
     {
-        GlobalVariables.SetMyLanguge(name);
+        GlobalVariables.SetMyLanguage(name);
         chosenLanguage = name;
     
         RefreshTexts();

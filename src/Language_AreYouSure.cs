@@ -15,9 +15,9 @@ public class Language_AreYouSure : LanguageBase {
   {
     Inicijalizacija();
 
-    listTextStructura.Add(new TextSturuktua(areYouSure));
-    listTextStructura.Add(new TextSturuktua(yes));
-    listTextStructura.Add(new TextSturuktua(no));
+    listTextStructura.Add(new TextStructura(areYouSure));
+    listTextStructura.Add(new TextStructura(yes));
+    listTextStructura.Add(new TextStructura(no));
   }
 
   public override void OnLanguageChange()

@@ -14,9 +14,9 @@ public class Language_EndMenu : LanguageBase {
   {
     Inicijalizacija();
 
-    listTextStructura.Add(new TextSturuktua(end));
-    listTextStructura.Add(new TextSturuktua(moreGames));
-    listTextStructura.Add(new TextSturuktua(watchVideo));
+    listTextStructura.Add(new TextStructura(end));
+    listTextStructura.Add(new TextStructura(moreGames));
+    listTextStructura.Add(new TextStructura(watchVideo));
   }
 
   /// <summary>

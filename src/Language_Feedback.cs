@@ -20,13 +20,13 @@ public class Language_Feedback : LanguageBase {
         // Called before any Add on listTextStructura.
         Inicijalizacija();
 
-        listTextStructura.Add(new TextSturuktua(supportText));
-        listTextStructura.Add(new TextSturuktua(subjectText));
-        listTextStructura.Add(new TextSturuktua(emailText));
-        listTextStructura.Add(new TextSturuktua(describeText));   
-        listTextStructura.Add(new TextSturuktua(IAcceptTheTermsAndCondText));  
-        listTextStructura.Add(new TextSturuktua(termsAndCondText));    
-        listTextStructura.Add(new TextSturuktua(submitText));
+        listTextStructura.Add(new TextStructura(supportText));
+        listTextStructura.Add(new TextStructura(subjectText));
+        listTextStructura.Add(new TextStructura(emailText));
+        listTextStructura.Add(new TextStructura(describeText));   
+        listTextStructura.Add(new TextStructura(IAcceptTheTermsAndCondText));  
+        listTextStructura.Add(new TextStructura(termsAndCondText));    
+        listTextStructura.Add(new TextStructura(submitText));
 
     }
 

@@ -14,8 +14,8 @@ public class Language_InsertName : LanguageBase
   {
     Inicijalizacija();
 
-    listTextStructura.Add(new TextSturuktua(insertName));
-    listTextStructura.Add(new TextSturuktua(player));
+    listTextStructura.Add(new TextStructura(insertName));
+    listTextStructura.Add(new TextStructura(player));
   }
 
   public override void OnLanguageChange()

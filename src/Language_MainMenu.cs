@@ -16,10 +16,10 @@ public class Language_MainMenu : LanguageBase
   {
     Inicijalizacija();
 
-    listTextStructura.Add(new TextSturuktua(removeAds));
-    listTextStructura.Add(new TextSturuktua(restore));
-    listTextStructura.Add(new TextSturuktua(subTitle));
-	listTextStructura.Add(new TextSturuktua(mainTitle));
+    listTextStructura.Add(new TextStructura(removeAds));
+    listTextStructura.Add(new TextStructura(restore));
+    listTextStructura.Add(new TextStructura(subTitle));
+	listTextStructura.Add(new TextStructura(mainTitle));
   }
 
 

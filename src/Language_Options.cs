@@ -19,12 +19,12 @@ public class Language_Options : LanguageBase
   {
     Inicijalizacija();
 
-	listTextStructura.Add(new TextSturuktua(settings));
-	listTextStructura.Add(new TextSturuktua(sound));
-	listTextStructura.Add(new TextSturuktua(rate));
-	listTextStructura.Add(new TextSturuktua(setName));
-	listTextStructura.Add(new TextSturuktua(chooseLang));
-	listTextStructura.Add(new TextSturuktua(support));
+	listTextStructura.Add(new TextStructura(settings));
+	listTextStructura.Add(new TextStructura(sound));
+	listTextStructura.Add(new TextStructura(rate));
+	listTextStructura.Add(new TextStructura(setName));
+	listTextStructura.Add(new TextStructura(chooseLang));
+	listTextStructura.Add(new TextStructura(support));
   }
 
   /// <summary>

@@ -13,7 +13,7 @@ public class Language_PopUpShare : LanguageBase
   {
     Inicijalizacija();
 
-    listTextStructura.Add(new TextSturuktua(btnShare));
+    listTextStructura.Add(new TextStructura(btnShare));
   }
 
   public override void OnLanguageChange()

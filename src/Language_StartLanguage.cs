@@ -10,7 +10,7 @@ public class Language_StartLanguage : LanguageBase
 	{
 		Inicijalizacija();
 
-		listTextStructura.Add(new TextSturuktua(chooseLanguage));
+		listTextStructura.Add(new TextStructura(chooseLanguage));
 	}
 
 	public override void OnLanguageChange()

@@ -12,7 +12,7 @@ public class Language_YouNeedToComplete : LanguageBase
   {
     Inicijalizacija();
 
-    listTextStructura.Add(new TextSturuktua(youNeedToComplete));
+    listTextStructura.Add(new TextStructura(youNeedToComplete));
   }
 
   /// <summary>

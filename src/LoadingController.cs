@@ -27,7 +27,7 @@ public class LoadingController : MonoBehaviour {
     private bool downloadBundles = false;
 
     private float errorTimer = 0, previousProgress = 0;
-    private bool errorBool = false;
+    private bool errorHandled = false;
 
     #endregion
 
@@ -186,9 +186,9 @@ public class LoadingController : MonoBehaviour {
                     }
                     else
                     {
-                        if (!errorBool)
+                        if (!errorHandled)
                         {
-                            errorBool = true;
+                            errorHandled = true;
                             DeleteLevel(bundleToLoad);
                             TurnOnErrorWhileDownloadingText();
                             this.assetController.checkingDone = true;

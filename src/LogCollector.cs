@@ -18,7 +18,7 @@ public class LogCollector : MonoBehaviour
     private readonly string DATETIMEFORMAT = "dd-MM-yyyy h:mm";
     private readonly string FOLDERNAME = "/Logs/";
     private readonly string LOGNAME = "Log ";
-    private readonly string SEPPARATOR = "==========";
+    private readonly string SEPARATOR = "==========";
     private readonly string SESSIONENDEDON = "SESSION ENDED ON ";
     private readonly string TEXTEXTENSION = ".txt";
 
@@ -26,7 +26,7 @@ public class LogCollector : MonoBehaviour
     {
         Instance = this;
         PrepareStringBuilderForLogging();
-        ChoseApplicationDataPath();
+        ChooseApplicationDataPath();
         CreateLogFolder();
         StartLoggingCallbacks();
     }
@@ -37,10 +37,10 @@ public class LogCollector : MonoBehaviour
         // in the evening give the same stamp.
         time = DateTime.Now.ToString(DATETIMEFORMAT);
         log = new StringBuilder();
-        log.Append(SEPPARATOR + "SESSION STARTED ON " + time + SEPPARATOR + Environment.NewLine);
+        log.Append(SEPARATOR + "SESSION STARTED ON " + time + SEPARATOR + Environment.NewLine);
     }
 
-    private void ChoseApplicationDataPath()
+    private void ChooseApplicationDataPath()
     {
         applicationDataPath = Application.persistentDataPath;
     }
@@ -90,12 +90,12 @@ public class LogCollector : MonoBehaviour
     private string BuildLog()
     {
         string[] files = Directory.GetFiles(applicationDataPath + FOLDERNAME, "*" + TEXTEXTENSION);
-        int lenght = files.Length;
+        int length = files.Length;
         StringBuilder stringBuilder = new StringBuilder();
 
-        if (lenght > 0)
+        if (length > 0)
         {
-            for (int i = 0; i < lenght; i++)
+            for (int i = 0; i < length; i++)
             {
                 if (i == 0)
                 {
@@ -123,7 +123,7 @@ public class LogCollector : MonoBehaviour
         time = DateTime.Now.ToString(DATETIMEFORMAT);
         // The marker goes in before the last character, the trailing newline, so it ends up inside
         // the session's final line. It goes into a copy, so the session's log keeps no marker.
-        return new StringBuilder(stringBuilder.ToString()).Insert(stringBuilder.Length - 1, SEPPARATOR + SESSIONENDEDON + time + SEPPARATOR);
+        return new StringBuilder(stringBuilder.ToString()).Insert(stringBuilder.Length - 1, SEPARATOR + SESSIONENDEDON + time + SEPARATOR);
     }
 
     /// <summary>
@@ -151,14 +151,14 @@ public class LogCollector : MonoBehaviour
 
     private int GetLogNumber(string[] logsPaths)
     {
-        int lenght = logsPaths.Length;
+        int length = logsPaths.Length;
         int logNumber;
 
-        if (lenght > 0)
+        if (length > 0)
         {
             // Takes the number from the last path in number order, for example "Log 07.txt" gives
             // 7; a file name without a space and a number throws here.
-            string fileName = Path.GetFileName(logsPaths[lenght - 1]);
+            string fileName = Path.GetFileName(logsPaths[length - 1]);
             string[] splittedFileName = fileName.Split(' ');
             logNumber = int.Parse(splittedFileName[1].Replace(".txt", String.Empty));
         }
@@ -172,7 +172,7 @@ public class LogCollector : MonoBehaviour
 
     private void WriteLogText(int logNumber, string[] logsPaths)
     {
-        int lenght = logsPaths.Length;
+        int length = logsPaths.Length;
         string zero = "0";
 
         // Pads the new number to two digits, so 7 gives "Log 08.txt" and 9 or more gives "Log
@@ -186,7 +186,7 @@ public class LogCollector : MonoBehaviour
 
         // Keeps at most five files: with five or more present, the first path in number order is deleted
         // before the new file is written.
-        if (lenght < 5)
+        if (length < 5)
         {
             File.WriteAllText(applicationDataPath + FOLDERNAME + LOGNAME + zero + (logNumber + 1).ToString() + TEXTEXTENSION, text);
         }

@@ -3,14 +3,14 @@ using UnityEngine;
 public class Menu : MonoBehaviour {
 
 	//poseduje 
-	private Animator _animtor;
-	private CanvasGroup _cancvasGroup;
+	private Animator _animator;
+	private CanvasGroup _canvasGroup;
 
 	public void Awake(){
 		
 
-		_animtor = GetComponent<Animator> ();
-		_cancvasGroup = GetComponent<CanvasGroup> ();
+		_animator = GetComponent<Animator> ();
+		_canvasGroup = GetComponent<CanvasGroup> ();
 		var _rect = GetComponent<RectTransform> ();
 		// Zeroing both offsets stretches the panel to fill its anchors.
 		_rect.offsetMax = _rect.offsetMin = new Vector2 (0, 0);
@@ -20,10 +20,10 @@ public class Menu : MonoBehaviour {
 	//property koji se poziva iz menu mngr
 	public bool IsOpen{
 		get{
-			return _animtor.GetBool (MenuManager.anim_isOpen);
+			return _animator.GetBool (MenuManager.anim_isOpen);
 		}
 		set{
-			_animtor.SetBool (MenuManager.anim_isOpen, value);
+			_animator.SetBool (MenuManager.anim_isOpen, value);
 		}
 	}
 
@@ -36,10 +36,10 @@ public class Menu : MonoBehaviour {
 
 		//i see it as it is just a fail safe vs. user accidents
 
-		if(_animtor.GetCurrentAnimatorStateInfo(0).IsName("Open")){
-			_cancvasGroup.interactable = _cancvasGroup.blocksRaycasts = true;
+		if(_animator.GetCurrentAnimatorStateInfo(0).IsName("Open")){
+			_canvasGroup.interactable = _canvasGroup.blocksRaycasts = true;
 		} else {
-			_cancvasGroup.interactable = _cancvasGroup.blocksRaycasts = false;
+			_canvasGroup.interactable = _canvasGroup.blocksRaycasts = false;
 		}
 	}
 }

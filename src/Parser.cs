@@ -118,14 +118,14 @@ public class Parser
 
     private static StoryLine GetStoryLine(XElement xmlStoryLine)
     {
-        StoryLine line = new StoryLine();
+        StoryLine storyLine = new StoryLine();
         var listLinesXml = xmlStoryLine.Elements("line");
         foreach (XElement xmlLine in listLinesXml)
         {
-            Line lin = GetLine(xmlLine);
-            line.listLines.Add(lin);
+            Line line = GetLine(xmlLine);
+            storyLine.listLines.Add(line);
         }
-        return line;
+        return storyLine;
     }
     
     /// <summary>
@@ -233,7 +233,7 @@ public class Parser
     /// </summary>
     public static void ReadXMLScene(StoryScene tempScene)
     {
-        bool skipNextItem_1 = false;
+        bool skipItem = false;
         // The path is chapter/language/scene plus language, e.g. chapter "1", language "en", scene
         // "Scene_01" gives "1/en/Scene_01en".
         string fileName = tempScene.nameChapter + "/" + GlobalVariables.playerLanguage + "/" + tempScene.nameScene + GlobalVariables.playerLanguage;
@@ -271,7 +271,7 @@ public class Parser
             StoryItem storyItem = null;
             // Reset for every item so that one skipped pre-choice branch does not hide the item
             // after it.
-            skipNextItem_1 = false;
+            skipItem = false;
             switch (storyItemType)
             {
                 case GlobalEnum.StoryItemType.Narator:
@@ -293,7 +293,7 @@ public class Parser
                     }
                     else
                     {
-                        skipNextItem_1 = true;
+                        skipItem = true;
                     }
                     break;
                 case GlobalEnum.StoryItemType.PreChoise_1:
@@ -304,7 +304,7 @@ public class Parser
                     }
                     else
                     {
-                        skipNextItem_1 = true;
+                        skipItem = true;
                     }
                     break;
                 case GlobalEnum.StoryItemType.PreChoise_2:
@@ -315,7 +315,7 @@ public class Parser
                     }
                     else
                     {
-                        skipNextItem_1 = true;
+                        skipItem = true;
                     }
                     break;
                 case GlobalEnum.StoryItemType.ChoicesCustomization:
@@ -333,7 +333,7 @@ public class Parser
                     // far.
                     return;
             }
-            if (skipNextItem_1)
+            if (skipItem)
                 continue;
             tempScene.listStoryItems.Add(storyItem);
             storyItemNum++;

@@ -49,23 +49,23 @@ public class ShareManager : MonoBehaviour
             textureShare = new Texture2D((int)uiImgShare.sprite.rect.height, (int)uiImgShare.sprite.rect.width,
                 TextureFormat.RGB24, false);
 
-            Color[] colorss = uiImgShare.sprite.texture.GetPixels((int)uiImgShare.sprite.rect.x,
+            Color[] sourceColors = uiImgShare.sprite.texture.GetPixels((int)uiImgShare.sprite.rect.x,
                 (int)uiImgShare.sprite.rect.y, (int)uiImgShare.sprite.rect.width, (int)uiImgShare.sprite.rect.height);
 
             int width = (int)uiImgShare.sprite.rect.width;
             int height = (int)uiImgShare.sprite.rect.height;
 
-            Color[] colors2 = new Color[width * height];
+            Color[] rotatedColors = new Color[width * height];
 
             for (int i = 0; i < height; i++)
             {
                 for (int j = 0; j < width; j++)
                 {
-                    colors2[j * height + (height - 1 - i)] = colorss[i * width + j];
+                    rotatedColors[j * height + (height - 1 - i)] = sourceColors[i * width + j];
                 }
             }
 
-            textureShare.SetPixels(colors2);
+            textureShare.SetPixels(rotatedColors);
         }
 
         textureShare.Apply(false, false);

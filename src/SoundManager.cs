@@ -272,8 +272,8 @@ public class SoundManager : MonoBehaviour
 			// it there, instead of using a child of this object. The clip is loaded from a
 			// Resources path.
 			case "ClassroomQuiet":
-				AudioClip moretnaUcionica = (AudioClip)Resources.Load("Audio/UcionicaTisina");
-				GameObject.Find("Canvas").GetComponent<AudioSource>().clip = moretnaUcionica;
+				AudioClip ucionicaTisina = (AudioClip)Resources.Load("Audio/UcionicaTisina");
+				GameObject.Find("Canvas").GetComponent<AudioSource>().clip = ucionicaTisina;
 				PlayOnObject(GameObject.Find("Canvas"));
 				break;
 

@@ -20,7 +20,7 @@ public class StoryManager : MonoBehaviour {
 
     public GameObject gm;
     
-    Transform oldChoiceserParent;
+    Transform oldTextBoxParent;
     bool isSetOldValue;
     public int preChoise = -1;
 
@@ -42,7 +42,7 @@ public class StoryManager : MonoBehaviour {
         GlobalVariables.storyBook.ReadCurrentScene();
     }
 
-    private Vector3 oldChoiceserTextHolder = Vector3.zero;
+    private Vector3 oldTextBoxPosition = Vector3.zero;
     private int selectedAnswer = -1;
 
     /// <summary>
@@ -176,8 +176,8 @@ public class StoryManager : MonoBehaviour {
         {
             if (!isSetOldValue)
             {
-                oldChoiceserTextHolder = _textBox.transform.position;
-                oldChoiceserParent = _textBox.transform.parent;
+                oldTextBoxPosition = _textBox.transform.position;
+                oldTextBoxParent = _textBox.transform.parent;
                 isSetOldValue = true;
             }
 
@@ -192,7 +192,7 @@ public class StoryManager : MonoBehaviour {
             }
             else
             {
-                if(_textBox.transform.position.y <= oldChoiceserTextHolder.y)
+                if(_textBox.transform.position.y <= oldTextBoxPosition.y)
                 {
                     isSetOldValue = false;
                 }
@@ -494,10 +494,10 @@ public class StoryManager : MonoBehaviour {
         _actorManager.BackActorToInitPosition();
     }
 
-    IEnumerator DelayDeactivate(GameObject gameObject)
+    IEnumerator DelayDeactivate(GameObject target)
     {
         yield return new WaitForSeconds(1);
-        gameObject.SetActive(false);
+        target.SetActive(false);
     }
     
    

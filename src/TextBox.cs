@@ -321,7 +321,7 @@ public class TextBox : MonoBehaviour
         fadingCharacters = 2;
 
         fadeIncrementValue = 256 / (fadingCharacters + 1);
-        string fadenText = string.Empty;
+        string fadedText = string.Empty;
 
         // Text shorter than two characters fades only the characters it has.
         if(text.Length < fadingCharacters)
@@ -329,10 +329,10 @@ public class TextBox : MonoBehaviour
 
         for (int i = 1 + finishFrameIndex; i <= fadingCharacters; ++i)
         {
-            fadenText = "<color=#" + textColorHex + string.Format("{0:X}", fadeIncrementValue * i - 1) +
-                ">" + text[text.Length - i + finishFrameIndex] + "</color>" + fadenText;
+            fadedText = "<color=#" + textColorHex + string.Format("{0:X}", fadeIncrementValue * i - 1) +
+                ">" + text[text.Length - i + finishFrameIndex] + "</color>" + fadedText;
         }
-        return text.Substring(0, text.Length - fadingCharacters + finishFrameIndex) + fadenText;
+        return text.Substring(0, text.Length - fadingCharacters + finishFrameIndex) + fadedText;
     }
 
     //Textbox text appear with gradient

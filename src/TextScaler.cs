@@ -29,10 +29,10 @@ public class TextScaler : MonoBehaviour
     public void AdjustText()
     {
         GetComponent<Text>().fontSize = fontSize;
-        StartCoroutine(AjustTextNextFrame());
+        StartCoroutine(AdjustTextNextFrame());
     }
 
-    IEnumerator AjustTextNextFrame()
+    IEnumerator AdjustTextNextFrame()
     {
         inCoroutine = true;
         yield return null;

@@ -136,7 +136,7 @@ namespace Game.Tests
             Transform panel = Host.Make("Panel", root.transform).transform;
             GameObject[] gui = { Host.MakeButton("Button", panel).gameObject, Host.Make("Slider", panel), Host.Make("Scroll", root.transform), Host.Make("Bar", panel) };
             gui[1].AddComponent<Slider>(); gui[2].AddComponent<ScrollRect>(); gui[3].AddComponent<Scrollbar>();
-            HelpTest.AddScirptToGuiELements(root);
+            HelpTest.AddScriptToGuiElements(root);
             Assert.All(gui, g => Assert.NotNull(g.GetComponent<ScrollBarDisableRotOfModel>()));
             Assert.Null(panel.GetComponent<ScrollBarDisableRotOfModel>());
 

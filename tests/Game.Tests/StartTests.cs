@@ -41,7 +41,7 @@ namespace Game.Tests
             StartGame();
             GlobalVariables.SetMyName("Mia");
             GlobalVariables.SetMyClothes("Elegant");
-            GlobalVariables.SetMyLanguge("_sr");
+            GlobalVariables.SetMyLanguage("_sr");
             GlobalVariables.storyBook.SetCurrentScene(1);
             GlobalVariables.storyBook.SetCurrentLine(4);
             GlobalVariables.SaveCurrentProgress();
@@ -104,8 +104,8 @@ namespace Game.Tests
         [Fact]
         public void LanguageCodesOutsideTheListAreRefusedAndOldOnesBecomeUs()
         {
-            GlobalVariables.SetMyLanguge("_sr");
-            GlobalVariables.SetMyLanguge("_xx");
+            GlobalVariables.SetMyLanguage("_sr");
+            GlobalVariables.SetMyLanguage("_xx");
             Assert.Equal("_sr", GlobalVariables.playerLanguage);
 
             PlayerPrefs.SetString("choosenLanguage", "_el");
