@@ -402,10 +402,7 @@ public class ActorManager : MonoBehaviour {
     /// (3:30 gives 360-90-15 = 255), the minute hand 6 degrees per minute.
     /// </summary>
     public void ClockSet(int h, int min) {
-        Transform currentActor;
-        Transform clock = null;
-        currentActor = GetCurrentActor().transform;
-        clock = currentActor.Find("HolderTexBox/Image/Shadow/Clock");
+        Transform clock = GetCurrentActor().transform.Find("HolderTexBox/Image/Shadow/Clock");
 
         // Without a clock on the current actor, the running sweep is stopped so it does not keep
         // failing each frame.

@@ -69,20 +69,19 @@ public class AssetsController : MonoBehaviour {
 		checkingDone = false;
 		// '*' means no version was fetched from the server; then any cached file is used as it is.
 		char versionNumberToCompare = '*';
-		string stringForComparation = string.Empty;
-		float secondsToParse = 4f;
+		float secondsToWait = 4f;
 
 		loadingProgress = downloadingProgress = 0f;
 
 		//for checking the file on net:
 		while(!GeneralSettings.versionsFileDownloaded)
 		{
-			if(secondsToParse > 0){
-				secondsToParse -= Time.deltaTime;
+			if(secondsToWait > 0){
+				secondsToWait -= Time.deltaTime;
 				yield return null;
 			}
 
-			else if(secondsToParse <= 0){
+			else if(secondsToWait <= 0){
 				break;
 			}
 		}
@@ -90,7 +89,6 @@ public class AssetsController : MonoBehaviour {
 		loadingProgress = 0;
 
 		versionNumberToCompare = GeneralSettings.scenesVersionFromNet;
-		stringForComparation = "CurrentScenesVersion";
 
 		url = GeneralSettings.bundleDownloadURL + bundleName + ".unity3d";
 
@@ -111,7 +109,7 @@ public class AssetsController : MonoBehaviour {
 			} else {
 				StartCoroutine (DownloadAssetBundle (loadAfterDownload));
 			}
-		} else if (versionNumberToCompare == PlayerPrefs.GetString (stringForComparation, "0") [0]) {
+		} else if (versionNumberToCompare == PlayerPrefs.GetString ("CurrentScenesVersion", "0") [0]) {
 			if (System.IO.File.Exists (UnityEngine.Application.temporaryCachePath + "/Bundles/" + bundleName + ".unity3d")) {
 				if (loadAfterDownload) {
 					LoadBundleFromDisk ();

@@ -21,8 +21,6 @@ public class EscapeButton : MonoBehaviour {
     private Button btnSetNameExit;
     private Button btnChapterExit;
 
-    private static Dictionary<string, int> cf;
-
     public string StateToEscape {
         get{
             return stateToEscape;

@@ -150,7 +150,7 @@ public class GeneralSettings : MonoBehaviour
 
         if (www.error == null)
         {
-            downloadedXmlVersion = www.text.ToString();
+            downloadedXmlVersion = www.text;
             www.Dispose();
         }
         else

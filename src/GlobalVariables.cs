@@ -97,7 +97,7 @@ public static class GlobalVariables
 			{
                 if (PlayerPrefs.HasKey("Chapter" + i + "Completed"))
 				{
-                    for (int j = 0; j <= i - 0; j++)
+                    for (int j = 0; j <= i; j++)
 					{
                         storyBook.SetChaoterUnlockAtIndex(j);
                     }
@@ -177,13 +177,13 @@ public static class GlobalVariables
         storyBook.SetCurrentChapter(0);
         storyBook.SetCurrentScene(0);
         storyBook.SetCurrentStoryItem(0);
-        storyBook.SetCurrentAnswerIndex(0 - 1);
+        storyBook.SetCurrentAnswerIndex(-1);
         storyBook.SetCurrentLine(0);
 
         PlayerPrefs.SetInt("currentChapter", 0);
         PlayerPrefs.SetInt("currentScene", 0);
         PlayerPrefs.SetInt("currentStoryItem", 0);
-        PlayerPrefs.SetInt("currentAnswer", 0 - 1);
+        PlayerPrefs.SetInt("currentAnswer", -1);
         PlayerPrefs.SetInt("currentLine", 0);
         PlayerPrefs.Save();
     }
@@ -235,9 +235,9 @@ public static class GlobalVariables
     {
         int ret = storyBook.GetCurrentNumOfScene();
         string keyScene = storyBook.GetCurrentScene().nameScene;
-        if (PlayerPrefs.HasKey("NextScene_" + keyScene.ToString()))
+        if (PlayerPrefs.HasKey("NextScene_" + keyScene))
         {
-            string nextScene = PlayerPrefs.GetString("NextScene_" + keyScene.ToString());
+            string nextScene = PlayerPrefs.GetString("NextScene_" + keyScene);
             int index = 0;
             foreach (StoryScene st in storyBook.GetCurrentChapter().listStoryScene)
             {
@@ -253,7 +253,7 @@ public static class GlobalVariables
         }
         else
         {
-            return ret += 1;
+            return ret + 1;
         }
     }
 
@@ -466,13 +466,10 @@ public static class GlobalVariables
 
     public static string SplitRowsManuely(string textToFix, Vector2 rectSize, UnityEngine.UI.Text textComp)
     {
-        string retString = string.Empty;
-
         // Lets Unity lay out the text with the component's own settings so the manual breaks fall
         // where Unity would wrap.
         TextGenerator textGen = new TextGenerator(textToFix.Length);
-        Vector2 extents = rectSize;
-        textGen.Populate(textToFix, textComp.GetGenerationSettings(extents));
+        textGen.Populate(textToFix, textComp.GetGenerationSettings(rectSize));
 
         if (textGen.lineCount > 1)
         {
@@ -498,7 +495,6 @@ public static class GlobalVariables
 
 	public static Texture2D GetTexture2D( string texName )
 	{
-		Texture2D retTex = (Texture2D)Resources.Load( "Textures/" + texName );
-		return retTex;
+		return (Texture2D)Resources.Load( "Textures/" + texName );
 	}
 }

@@ -69,7 +69,7 @@ public class HelpTest : MonoBehaviour
 
                 if (float.IsNaN(smr.bounds.center.x))
                 {
-                    return go.gameObject;
+                    return go;
                 }
             }
 

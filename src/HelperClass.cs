@@ -145,8 +145,8 @@ public static class HelperClass
             // An unknown dpi is given as 0; dividing by it would make every device a tablet.
             if (Screen.dpi == 0)
                 return false;
-            float screenWidth = (float)Screen.width / (float)Screen.dpi;
-            float screenHeight = (float)Screen.height / (float)Screen.dpi;
+            float screenWidth = (float)Screen.width / Screen.dpi;
+            float screenHeight = (float)Screen.height / Screen.dpi;
             double screenInInches = Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));
             return (screenInInches >= 6.0);
         }

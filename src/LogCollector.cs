@@ -73,8 +73,7 @@ public class LogCollector : MonoBehaviour
     /// </summary>
     public byte[] CalculateBytes()
     {
-        byte[] bytes = System.Text.Encoding.ASCII.GetBytes(BuildLog());
-        return bytes;
+        return System.Text.Encoding.ASCII.GetBytes(BuildLog());
     }
 
     public void DeleteLogFolder()

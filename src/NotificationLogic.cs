@@ -61,7 +61,7 @@ public class NotificationLogic : MonoBehaviour
                 {
                     // Passes secDuration as a float of seconds and uses the id from getId, so the
                     // same id replaces or cancels the same notification.
-                    jo.Call("sendNotification", text, (float)secDuration, id);
+                    jo.Call("sendNotification", text, secDuration, id);
                 }
             };
         }

@@ -19,15 +19,15 @@ public class Parser
     {
         Line line = new Line();
         
-        line.actor = xmlLine.Attribute("actor").Value.ToString();
-        line.textLine = xmlLine.Value.ToString();
+        line.actor = xmlLine.Attribute("actor").Value;
+        line.textLine = xmlLine.Value;
         line.emotion = (GlobalEnum.ActorEmotion)GlobalEnum.GetEnumType(xmlLine.Attribute("emotion").Value, typeof(GlobalEnum.ActorEmotion));
         
         if (xmlLine.Attribute("action") != null)
         {
             // Several actions share one attribute, separated by '#'; each piece becomes its own
             // ActionStory, in document order.
-            string[] listActionString = xmlLine.Attribute("action").Value.ToString().Split('#');
+            string[] listActionString = xmlLine.Attribute("action").Value.Split('#');
             foreach (string actionString in listActionString)
             {
                 ActionStory actionStory = new ActionStory();
@@ -69,15 +69,15 @@ public class Parser
     {
         Answer answer = new Answer();
 
-        answer.tex = xmlAnswer.Attribute("tex").Value.ToString();
+        answer.tex = xmlAnswer.Attribute("tex").Value;
         // idResponse is an index into the Choices responses list and is range-checked by
         // GetChoices once parsed.
-        answer.idResponse = int.Parse(xmlAnswer.Attribute("idResponse").Value.ToString());
-        answer.textAnswer = xmlAnswer.Value.ToString();
+        answer.idResponse = int.Parse(xmlAnswer.Attribute("idResponse").Value);
+        answer.textAnswer = xmlAnswer.Value;
 
         if (xmlAnswer.Attribute("action") != null)
         {
-            string[] listActionString = xmlAnswer.Attribute("action").Value.ToString().Split('#');
+            string[] listActionString = xmlAnswer.Attribute("action").Value.Split('#');
             foreach (string actionString in listActionString)
             {
                 ActionStory actionStory = new ActionStory();
@@ -92,7 +92,7 @@ public class Parser
     {
         Response response = new Response();
 
-        response.index = int.Parse(xmlResponse.Attribute("index").Value.ToString());
+        response.index = int.Parse(xmlResponse.Attribute("index").Value);
 
         var listLinesXml = xmlResponse.Elements("line");
         foreach (XElement xmlLine in listLinesXml)
@@ -176,7 +176,7 @@ public class Parser
         foreach (XElement xmlChapter in listChaptersXml)
         {
             StoryChapter chapter = new StoryChapter();
-            chapter.name = xmlChapter.Attribute("name").Value.ToString();
+            chapter.name = xmlChapter.Attribute("name").Value;
             GlobalEnum.ChapterStatus status = (GlobalEnum.ChapterStatus)GlobalEnum.GetEnumType(xmlChapter.Attribute("state").Value, typeof(GlobalEnum.ChapterStatus));
             // Promotion chapters keep their XML state and get no scenes; the others take the saved
             // status when one exists.
@@ -198,8 +198,8 @@ public class Parser
                 var listScenesXml = xmlChapter.Elements("scene");
                 foreach (XElement xmlScene in listScenesXml)
                 {
-                    string nameScene = xmlScene.Attribute("name").Value.ToString();
-                    int numOfCharacter = int.Parse(xmlScene.Attribute("numOfCharacter").Value.ToString());
+                    string nameScene = xmlScene.Attribute("name").Value;
+                    int numOfCharacter = int.Parse(xmlScene.Attribute("numOfCharacter").Value);
                     StoryScene scene = new StoryScene();
                     scene.nameChapter = chapter.name;
                     scene.nameScene = nameScene;
@@ -266,7 +266,7 @@ public class Parser
         var StoryItemsXml = xmlFile.Elements("storyItem");
         foreach (XElement xmlStoryItem in StoryItemsXml)
         {
-            string type = xmlStoryItem.Attribute("type").Value.ToString();
+            string type = xmlStoryItem.Attribute("type").Value;
             GlobalEnum.StoryItemType storyItemType = (GlobalEnum.StoryItemType)GlobalEnum.GetEnumType(type, typeof(GlobalEnum.StoryItemType));
             StoryItem storyItem = null;
             // Reset for every item so that one skipped pre-choice branch does not hide the item

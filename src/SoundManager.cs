@@ -40,9 +40,6 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	public static bool soundOn;
 
-    private static Dictionary<string, int> bx = new Dictionary<string, int>();
-    private static Dictionary<string, int> bz = new Dictionary<string, int>();
-
     private void Awake()
     {
         // Marks this object to survive scene loads, so the static child references below stay

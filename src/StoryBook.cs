@@ -144,7 +144,7 @@ public class StoryBook
                 {
                     // Plain story lines carry no answer, so the stored answer index is cleared;
                     // Response items keep theirs so the chosen branch survives.
-                    GlobalVariables.storyBook.SetCurrentAnswerIndex(0 - 1);
+                    GlobalVariables.storyBook.SetCurrentAnswerIndex(-1);
                 }
                 // Returning null when currentLine passes the list is how callers learn the item is
                 // finished.

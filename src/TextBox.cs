@@ -114,7 +114,7 @@ public class TextBox : MonoBehaviour
                         {
                             // A skip shows the whole text and ends only the current line's loop.
                             // The remaining lines still run the outer loop.
-                            textLine.text = line.Substring(0, line.Length);
+                            textLine.text = line;
                             break;
                         }
                         else
@@ -164,7 +164,7 @@ public class TextBox : MonoBehaviour
 
                     if (showWholeTextOnClick)
                     {
-                        textLine.text = line.Substring(0, line.Length);
+                        textLine.text = line;
                         break;
                     }
                     else
@@ -290,7 +290,7 @@ public class TextBox : MonoBehaviour
         if (_line != null && _line.actor.Contains("_SMS"))
         {
             // SMS actors are measured against a fixed 350 x 96.2 box instead of the text rect.
-            extents = new Vector3(350f, 96.2f);
+            extents = new Vector2(350f, 96.2f);
         }
         textGen.Populate(strLine, transform.GetChild(0).GetComponent<Text>().GetGenerationSettings(extents));
         textHolder.horizontalOverflow = HorizontalWrapMode.Overflow;
